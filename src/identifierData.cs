@@ -1,0 +1,61 @@
+using UnityEngine;
+using MsgPack.Serialization;
+
+public class identifierData {
+    public string identifier;
+    public string APITOKEN;
+    public string pushToken;
+    public string deviceType;
+    public string language;    
+    public string os;
+
+	public bool dataLoadedFlg;
+
+    /// <summary>
+    /// Reads the stored identifier and decrypts it from base64; with no saved key the identifier
+    /// stays empty.
+    /// </summary>
+    public identifierData() { 	
+		identifier = string.Empty;
+		
+		string key = "identifier";
+		// Reading picks the key by GM.DEBUG while setIdentifier picks it by GM.DEVELOP_FLG, so
+		// both flags must agree for a saved id to be found.
+		if(GM.DEBUG){
+			key = "identifierDev";
+		}
+		if(PlayerPrefs.HasKey(key))
+		{
+			Crypt.AES cs = new Crypt.AES();
+			byte[] b = System.Convert.FromBase64String(PlayerPrefs.GetString(key));
+            byte[] decb = cs.DecryptAESLocal(b);
+            identifier = System.Text.Encoding.UTF8.GetString(decb);
+        }
+		
+        pushToken = string.Empty;
+        deviceType = Application.platform.ToString();
+        language = Application.systemLanguage.ToString();
+        os = SystemInfo.operatingSystem;
+    }
+
+    /// <summary>
+    /// Encrypts the identifier and saves it as base64 under the chosen key.
+    /// </summary>
+    public void setIdentifier()
+    {
+        string tempidentifyalname="identifier";
+        
+		if(GM.DEVELOP_FLG){
+			tempidentifyalname="identifierDev";
+		}
+
+        Crypt.AES cs = new Crypt.AES();
+
+        byte[] source = System.Text.Encoding.UTF8.GetBytes(identifier);
+        byte[] b = cs.EncryptAESLocal(source);
+
+        string tempid = System.Convert.ToBase64String(b);
+
+        PlayerPrefs.SetString(tempidentifyalname,tempid);
+    }
+}
