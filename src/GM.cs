@@ -9,6 +9,7 @@ public class GM : MonoBehaviour {
 	public static float MAXEXP = 100f;
 	public static int MAXITEM = 40;
 	public static float OrthographicSize = 9.0f;
+	public static float datasizei = 1.6f;//マップ1マスの大きさ
 
 	#endregion
 
@@ -71,52 +72,52 @@ public class GM : MonoBehaviour {
 	//共通で存在するマスタデータ
 	/* コンフィグ系 */
 	//Configリスト
-	public static string DOWNLOAD_CONFIG_LIST = DATA_SERVER + "downloadConfig";
+	public static string DOWNLOAD_CONFIG_LIST { get { return DATA_SERVER + "downloadConfig"; } }
 
 	/* マスター系 */
 	//メッセージリスト
-	public static string MESSAGE_LIST = DATA_SERVER + "message/";
+	public static string MESSAGE_LIST { get { return DATA_SERVER + "message/"; } }
 	//マップグループリスト
-	public static string DUNGEON_GROUP = DATA_SERVER + "mapGroup/";
+	public static string DUNGEON_GROUP { get { return DATA_SERVER + "mapGroup/"; } }
 	//マップリスト
-	public static string DUNGEON_LIST = DATA_SERVER + "mapList/";
+	public static string DUNGEON_LIST { get { return DATA_SERVER + "mapList/"; } }
 	//ジョブリスト
-	public static string JOB_LIST = DATA_SERVER + "job/";
+	public static string JOB_LIST { get { return DATA_SERVER + "job/"; } }
 	//エネミーリスト
-	public static string EMONSTER_LIST = DATA_SERVER + "enemy/";
+	public static string EMONSTER_LIST { get { return DATA_SERVER + "enemy/"; } }
 
 	/* マップデータ系 */
 	//マップデータ
-	public static string MAP_DATA = DATA_SERVER + "map/";
+	public static string MAP_DATA { get { return DATA_SERVER + "map/"; } }
 	//パーツテーブル
-	public static string MAP_DATA_PARTS = DATA_SERVER + "partsTable/";
+	public static string MAP_DATA_PARTS { get { return DATA_SERVER + "partsTable/"; } }
 	//イベントテーブル
-	public static string MAP_DATA_ACTION = DATA_SERVER + "eventTable/";
+	public static string MAP_DATA_ACTION { get { return DATA_SERVER + "eventTable/"; } }
 
 	/* API系 */
 	//APIトークン取得
-	public static string GET_API_TOKEN = API_SERVER + "Users/getApiToken";
+	public static string GET_API_TOKEN { get { return API_SERVER + "Users/getApiToken"; } }
 	//ユーザーデータ取得
-	public static string GET_USER_DATA = API_SERVER + "Users/getData";
+	public static string GET_USER_DATA { get { return API_SERVER + "Users/getData"; } }
 	//ユーザーデータ保存
-	public static string SAVE_USER_DATA = API_SERVER + "Users/saveData";
+	public static string SAVE_USER_DATA { get { return API_SERVER + "Users/saveData"; } }
 	//課金状況送信
-	public static string CHECK_PURCHASE = API_SERVER + "Users/purchase";
+	public static string CHECK_PURCHASE { get { return API_SERVER + "Users/purchase"; } }
 	//機種変更キー取得
-	public static string GET_MIGRATION = API_SERVER + "Users/getMigrationKey";
+	public static string GET_MIGRATION { get { return API_SERVER + "Users/getMigrationKey"; } }
 	//機種変更キー送信
-	public static string SET_MIGRATION = API_SERVER + "Users/setMigrationKey";
+	public static string SET_MIGRATION { get { return API_SERVER + "Users/setMigrationKey"; } }
 
 	//世界ランキング取得
-	public static string GET_RANKING = API_SERVER + "Ranking/get/";
+	public static string GET_RANKING { get { return API_SERVER + "Ranking/get/"; } }
 
 	/* 画像系 */
 	//マップグループ画像
-	public static string IMAGE_GROUP = IMAGE_SERVER + "mapGroup/";
+	public static string IMAGE_GROUP { get { return IMAGE_SERVER + "mapGroup/"; } }
 	//マップ画像
-	public static string IMAGE_MAP = IMAGE_SERVER + "map/";
+	public static string IMAGE_MAP { get { return IMAGE_SERVER + "map/"; } }
 	//ジョブ画像
-	public static string IMAGE_JOB = IMAGE_SERVER + "job/";
+	public static string IMAGE_JOB { get { return IMAGE_SERVER + "job/"; } }
 
 	#endregion
 

@@ -19,8 +19,7 @@ public class identifierData {
 		identifier = string.Empty;
 		
 		string key = "identifier";
-		// Reading picks the key by GM.DEBUG while setIdentifier picks it by GM.DEVELOP_FLG, so
-		// both flags must agree for a saved id to be found.
+		// Debug builds keep their id under their own key, as setIdentifier and config.cs do.
 		if(GM.DEBUG){
 			key = "identifierDev";
 		}
@@ -45,7 +44,7 @@ public class identifierData {
     {
         string tempidentifyalname="identifier";
         
-		if(GM.DEVELOP_FLG){
+		if(GM.DEBUG){
 			tempidentifyalname="identifierDev";
 		}
 
