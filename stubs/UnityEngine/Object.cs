@@ -144,13 +144,15 @@ namespace UnityEngine {
 
 		public static GameObject Find(string name) {
 			string[] parts = name.TrimStart('/').Split('/');
-			GameObject root = null;
+			GameObject found = null;
 			foreach (GameObject g in EngineLoop.roots) {
-				if (!g.destroyed && g.transform.parent == null && g.name == parts[0]) { root = g; break; }
+				if (g.destroyed || g.name != parts[0]) continue;
+				if (g.activeInHierarchy) { found = g; break; }
+				if (found == null) found = g;
 			}
-			if (root == null) root = new GameObject(parts[0], true, false);
-			if (parts.Length == 1) return root;
-			return root.transform.FindChild(string.Join("/", parts, 1, parts.Length - 1)).gameObject;
+			if (found == null) found = new GameObject(parts[0], true, false);
+			if (parts.Length == 1) return found;
+			return found.transform.FindChild(string.Join("/", parts, 1, parts.Length - 1)).gameObject;
 		}
 
 		public static GameObject FindWithTag(string tag) {

@@ -25,7 +25,10 @@ namespace UnityEngine {
 	public static class Debug {
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { Console.WriteLine("ERROR: " + message); }
-		public static void LogException(Exception e) { Console.WriteLine("EXCEPTION: " + e); }
+		public static void LogException(Exception e) {
+			string at = e.StackTrace == null ? string.Empty : e.StackTrace.Split('\n')[0].Trim();
+			Console.WriteLine("EXCEPTION: " + e.GetType().Name + ": " + e.Message + " " + at);
+		}
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
 	}
 

@@ -1,0 +1,96 @@
+// The start of the game outside the engine: makes the scene's root objects with the components
+// and Inspector values that the scene would hold, runs frames, and takes taps (a message sent to an
+// object by its path).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Scene {
+	/// <summary>Game time that a tap may take to settle.</summary>
+	public const float SettleSeconds = 20f;
+
+	/// <summary>Loads the scene and starts the game against the server at selectUrl.</summary>
+	public static void Start(string selectUrl, string dataDir) {
+		EngineLoop.Reset();
+		Application.persistentDataPath = dataDir;
+		GM.SERVER_SELECT = selectUrl;
+
+		List<GameObject> roots = new List<GameObject>();
+		GameObject gm = Root("GM", roots);
+		GM settings = gm.AddComponent<GM>();
+		settings.DEBUG_MODE = false;
+		settings.VERSION_NUM = 1;
+		settings.GOLD_PURCHASE = true;
+		settings.HERO_PURCHASE = true;
+		settings.DUNGEON_PURCHASE = false;
+		settings.EVRYPLAY_ON = false;
+
+		GameObject www = Root("wwwWrapper", roots);
+		www.AddComponent<wwwWrapper>();
+		www.AddComponent<savedata>();
+		www.AddComponent<ranking>();
+		Root("main", roots).AddComponent<main>();
+		Root("gameController", roots).AddComponent<gameController>();
+		GameObject cam = Root("Main Camera", roots);
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		cam.AddComponent<camera>();
+		Root("cameraTarget", roots).AddComponent<cameraTarget>();
+		Root("playerController", roots).AddComponent<playerController>();
+		Root("purchaseHeroObj", roots).AddComponent<purchaseHeros>();
+		GameObject web = Root("webView", roots);
+		web.AddComponent<webview>();
+
+		// The scene is loaded: every root wakes up at once, then the first frames run.
+		foreach (GameObject g in roots) g.SetActive(g != web);
+		Settle();
+	}
+
+	static GameObject Root(string name, List<GameObject> roots) {
+		GameObject g = GameObject.Find(name);
+		g.SetActive(false);
+		roots.Add(g);
+		return g;
+	}
+
+	public static void Settle() { EngineLoop.Settle(SettleSeconds); }
+
+	/// <summary>"path method [argument]": sends the message, then runs frames until things settle.</summary>
+	public static void Tap(string line) {
+		string[] parts = line.Trim().Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		GameObject target = GameObject.Find(parts[0]);
+		if (parts.Length < 3) {
+			target.SendMessage(parts[1]);
+		} else {
+			target.SendMessage(parts[1], Argument(parts[2]));
+		}
+		Settle();
+	}
+
+	static object Argument(string s) {
+		int i;
+		float f;
+		if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) return i;
+		if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) return f;
+		if (s == "true" || s == "false") return s == "true";
+		return s;
+	}
+
+	/// <summary>The texts under an object, as the screen would show them: "path: text" a line.</summary>
+	public static string Texts(string path) {
+		StringBuilder sb = new StringBuilder();
+		Collect(GameObject.Find(path).transform, path, sb);
+		return sb.ToString();
+	}
+
+	static void Collect(Transform t, string path, StringBuilder sb) {
+		Text text = t.gameObject.GetComponent("Text") as Text;
+		if (text != null && text.text != string.Empty) {
+			sb.Append(path).Append(t.gameObject.activeInHierarchy ? ": " : " (hidden): ").Append(text.text).Append('\n');
+		}
+		foreach (Transform child in t) Collect(child, path + "/" + child.gameObject.name, sb);
+	}
+}
