@@ -89,7 +89,7 @@ public static class Scene {
 	static void Collect(Transform t, string path, StringBuilder sb) {
 		Text text = t.gameObject.GetComponent("Text") as Text;
 		if (text != null && text.text != string.Empty) {
-			sb.Append(path).Append(t.gameObject.activeInHierarchy ? ": " : " (hidden): ").Append(text.text).Append('\n');
+			sb.Append(path).Append(t.gameObject.active ? ": " : " (hidden): ").Append(text.text).Append('\n');
 		}
 		foreach (Transform child in t) Collect(child, path + "/" + child.gameObject.name, sb);
 	}

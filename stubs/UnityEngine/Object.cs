@@ -80,7 +80,7 @@ namespace UnityEngine {
 		public Transform transform { get { return trans; } }
 		public GameObject gameObject { get { return this; } }
 
-		public bool activeInHierarchy {
+		internal bool activeInHierarchy {
 			get {
 				if (!activeSelf || destroyed || isPrefab) return false;
 				Transform p = trans.parent;

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A game started as the host starts it, on its own device folder, against a server stand-in on
+/// 127.0.0.1 that the test owns.
+/// </summary>
+public sealed class GameRun : IDisposable {
+	public GameServer Server;
+	public readonly int Port;
+	public string Device;
+
+	public GameRun() : this(true) { }
+
+	public GameRun(bool start) {
+		Port = FreePort();
+		Server = new GameServer(Port, Path.Combine(AppContext.BaseDirectory, "data"));
+		Server.Start();
+		Device = NewDevice();
+		GameServer.PurchasePaid = false;
+		Billing.Store.SetPaidForTest(false);
+		if (start) Start();
+	}
+
+	public static string NewDevice() {
+		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	static int FreePort() {
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	public string SelectUrl { get { return "http://127.0.0.1:" + Port + "/select/data/"; } }
+
+	/// <summary>Starts the game (again) on the current device folder.</summary>
+	public void Start() { Scene.Start(SelectUrl, Device); }
+
+	public void Tap(string line) { Scene.Tap(line); }
+
+	public string Texts(string path) { return Scene.Texts(path); }
+
+	public static main Main { get { return GameObject.Find("main").GetComponent<main>(); } }
+	public static gameController GC { get { return GameObject.Find("gameController").GetComponent<gameController>(); } }
+
+	public void Dispose() {
+		Server.Stop();
+	}
+}
