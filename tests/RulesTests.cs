@@ -133,7 +133,7 @@ public class RulesTests {
 		savedata save = new GameObject().AddComponent<savedata>();
 		Assert.True(save.addHero(2));
 		Assert.False(save.addHero(2));
-		Assert.Equal(1, save.myHeros.Count);
+		Assert.Single(save.myHeros);
 		Assert.Null(save.getCurrentHero());
 		Assert.Same(save.getHero(2), save.setCurrentHero(2));
 		Assert.Equal(1, save.getCurrentHero().level);
