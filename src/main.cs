@@ -1017,9 +1017,9 @@ public class main : MonoBehaviour {
 		statusPanel.transform.FindChild("level").GetComponent<Text>().text = nowHero.level.ToString();
 		GM.MAXEXP = setMaxEXP();
 		statusPanel.transform.FindChild("exp").transform.localScale = new Vector2(nowHero.exp/GM.MAXEXP,1.0f);
-        statusPanel.transform.FindChild("item1tx").GetComponent<Text>().text = (jobLibraryData[nowHero.id].itemArrow + itembonus[4]).ToString();
-        statusPanel.transform.FindChild("item2tx").GetComponent<Text>().text = (jobLibraryData[nowHero.id].itemBom + itembonus[5]).ToString();
-        statusPanel.transform.FindChild("item3tx").GetComponent<Text>().text = (jobLibraryData[nowHero.id].itemPotion + itembonus[6]).ToString();
+        statusPanel.transform.FindChild("item1tx").GetComponent<Text>().text = (jobLibraryData[nowHero.id].itemArrow + itembonus[5]).ToString();
+        statusPanel.transform.FindChild("item2tx").GetComponent<Text>().text = (jobLibraryData[nowHero.id].itemBom + itembonus[6]).ToString();
+        statusPanel.transform.FindChild("item3tx").GetComponent<Text>().text = (jobLibraryData[nowHero.id].itemPotion + itembonus[4]).ToString();
 		checkFont(statusPanel.transform.FindChild("description").GetComponent<Text>());
 		statusPanel.transform.FindChild("description").GetComponent<Text>().text = jobLibraryData[nowHero.id].description;
 
