@@ -26,7 +26,7 @@ public static class Scene {
 		settings.GOLD_PURCHASE = true;
 		settings.HERO_PURCHASE = true;
 		settings.DUNGEON_PURCHASE = false;
-		settings.EVRYPLAY_ON = false;
+		settings.EVRYPLAY_ON = true;
 
 		GameObject www = Root("wwwWrapper", roots);
 		www.AddComponent<wwwWrapper>();
@@ -40,12 +40,16 @@ public static class Scene {
 		cam.AddComponent<camera>();
 		Root("cameraTarget", roots).AddComponent<cameraTarget>();
 		Root("playerController", roots).AddComponent<playerController>();
+		Root("everyPlayObj", roots).AddComponent<evryPlayController>();
 		Root("purchaseHeroObj", roots).AddComponent<purchaseHeros>();
-		GameObject web = Root("webView", roots);
-		web.AddComponent<webview>();
+		// Panels that the scene holds closed.
+		List<GameObject> closed = new List<GameObject>();
+		Root("webView", closed).AddComponent<webview>();
+		Root("menuCanvas/inventory", closed).AddComponent<inventory>();
+		Root("menuCanvas/purchacePanel", closed).AddComponent<purchase>();
 
-		// The scene is loaded: every root wakes up at once, then the first frames run.
-		foreach (GameObject g in roots) g.SetActive(g != web);
+		// The scene is loaded: every object wakes up at once, then the first frames run.
+		foreach (GameObject g in roots) g.SetActive(true);
 		Settle();
 	}
 
@@ -58,15 +62,34 @@ public static class Scene {
 
 	public static void Settle() { EngineLoop.Settle(SettleSeconds); }
 
-	/// <summary>"path method [argument]": sends the message, then runs frames until things settle.</summary>
+	/// <summary>
+	/// "path method [argument]": sends the message, then runs frames until things settle.
+	/// "swipe up|down|left|right": a short swipe from the middle of the screen.
+	/// </summary>
 	public static void Tap(string line) {
 		string[] parts = line.Trim().Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		if (parts[0] == "swipe") {
+			Swipe(parts[1]);
+			return;
+		}
 		GameObject target = GameObject.Find(parts[0]);
 		if (parts.Length < 3) {
 			target.SendMessage(parts[1]);
 		} else {
 			target.SendMessage(parts[1], Argument(parts[2]));
 		}
+		Settle();
+	}
+
+	static void Swipe(string direction) {
+		Vector2 from = new Vector2(Screen.width / 2, Screen.height / 2);
+		Vector2 by = direction == "up" ? new Vector2(0, 100) : direction == "down" ? new Vector2(0, -100)
+			: direction == "left" ? new Vector2(-100, 0) : new Vector2(100, 0);
+		Input.Press(from, TouchPhase.Began);
+		EngineLoop.Frame();
+		Input.Press(from + by, TouchPhase.Ended);
+		EngineLoop.Frame();
+		Input.Lift();
 		Settle();
 	}
 

@@ -128,12 +128,31 @@ namespace UnityEngine {
 		public TouchPhase phase { get; set; }
 	}
 
+	/// <summary>The touch screen: one finger, which the host puts down, moves and lifts.</summary>
 	public static class Input {
+		static bool touching;
+		static Touch finger;
+
 		public static bool multiTouchEnabled { get; set; }
-		public static int touchCount { get { return 0; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static int touchCount { get { return touching ? 1 : 0; } }
+		public static Vector3 mousePosition { get { return finger.position; } }
+		public static Touch GetTouch(int index) {
+			if (!touching || index != 0) throw new ArgumentException("Index out of bounds.");
+			return finger;
+		}
+		public static bool GetMouseButtonUp(int button) { return touching && finger.phase == TouchPhase.Ended; }
+
+		/// <summary>Puts the finger at position in the given phase, for the frames until the next call.</summary>
+		public static void Press(Vector2 position, TouchPhase phase) {
+			Touch t = new Touch();
+			t.deltaPosition = touching ? position - finger.position : Vector2.zero;
+			t.position = position;
+			t.phase = phase;
+			finger = t;
+			touching = true;
+		}
+
+		public static void Lift() { touching = false; }
 	}
 
 	public static class SystemInfo {
