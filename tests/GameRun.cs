@@ -15,10 +15,14 @@ public sealed class GameRun : IDisposable {
 	public GameServer Server;
 	public readonly int Port;
 	public string Device;
+	/// <summary>What the game logged during the run.</summary>
+	public readonly StringWriter Log = new StringWriter();
+	readonly TextWriter console = Console.Out;
 
 	public GameRun() : this(true) { }
 
 	public GameRun(bool start) {
+		Console.SetOut(Log);
 		Port = FreePort();
 		Server = new GameServer(Port, Path.Combine(AppContext.BaseDirectory, "data"));
 		Server.Start();
@@ -55,6 +59,7 @@ public sealed class GameRun : IDisposable {
 	public static gameController GC { get { return GameObject.Find("gameController").GetComponent<gameController>(); } }
 
 	public void Dispose() {
+		Console.SetOut(console);
 		Server.Stop();
 	}
 }

@@ -177,4 +177,193 @@ public class MenuTests {
 			Assert.Equal(GM.message[8], GetText("clearTombPanel/message/tx"));
 		}
 	}
+
+	[Fact]
+	public void ItemShopSellsForGoldUntilTheBagIsFull() {
+		using (GameRun run = Town()) {
+			GM.MyData.gold = 100000;
+			run.Tap("menuCanvas/itemShop showItemShop 0");
+			itemShop shop = GameObject.Find("menuCanvas/itemShop").GetComponent<itemShop>();
+			item first = shop.goods[0];
+			int count = shop.goods.Count;
+			Assert.Equal(first.getPrice() + "G", GetText("menuCanvas/itemShop/Mask/GridGroup/goods0/buy/price"));
+			run.Tap("menuCanvas/itemShop clickBuy 0");
+			run.Tap("frontCanvas/mainDialog clickOK");
+			Assert.Equal(100000 - first.getPrice(), GM.MyData.gold);
+			Assert.Equal(first.getPrice(), GM.MyData.items[0].getPrice());
+			Assert.Equal(count - 1, shop.goods.Count);
+			Assert.Equal(GM.message[49], Message());
+
+			while (GM.MyData.items.Count < GM.MAXITEM) GM.MyData.items.Add(new item(0));
+			run.Tap("menuCanvas/itemShop clickBuy 0");
+			run.Tap("frontCanvas/mainDialog clickOK");
+			Assert.Equal(GM.message[129], Message());
+			Assert.Equal(GM.MAXITEM, GM.MyData.items.Count);
+
+			GM.MyData.items.RemoveAt(0);
+			GM.MyData.gold = 0;
+			run.Tap("menuCanvas/itemShop clickBuy 0");
+			run.Tap("frontCanvas/mainDialog clickOK");
+			Assert.Equal(GM.message[5], Message());
+			Assert.Equal(GM.MAXITEM - 1, GM.MyData.items.Count);
+		}
+	}
+
+	[Fact]
+	public void InventoryEquipsTheChosenItemAndSellsItForHalfItsPrice() {
+		using (GameRun run = Town()) {
+			GM.MyData.items.Add(new item(0, 0, new int[] { 7, 0, 0, 0 }, 0, 99, 99));
+			GM.MyData.items.Add(new item(2, 0, new int[] { 0, 0, 2, 0 }, 0, 99, 99));
+			run.Tap("menuCanvas/inventory showInventory");
+			Assert.Equal(999, GM.MyData.equipedItem);
+			run.Tap("menuCanvas/inventory clickItem 1");
+			Assert.Equal(1, GM.MyData.equipedItem);
+			Assert.True(GameObject.Find("menuCanvas/inventory/Mask/GridGroup/itembox1/selectEquip").active);
+
+			int price = GM.MyData.items[1].getSellPrice();
+			run.Tap("menuCanvas/inventory clickSell");
+			run.Tap("frontCanvas/mainDialog clickOK");
+			Assert.Equal(500 + price, GM.MyData.gold);
+			Assert.Single(GM.MyData.items);
+			Assert.Equal(999, GM.MyData.equipedItem);
+
+			run.Tap("menuCanvas/inventory clickItem 0");
+			run.Tap("menuCanvas/inventory closeInventory");
+			Assert.Equal(0, GM.MyData.equipedItem);
+			Assert.False(GameObject.Find("menuCanvas/inventory").active);
+		}
+	}
+
+	[Fact]
+	public void StatusPanelShowsGoldKeysStatsWithTheItemAndBadges() {
+		using (GameRun run = Town()) {
+			GM.MyData.gold = 1234;
+			GM.MyData.key = 7;
+			GM.MyData.getCurrentHero().level = 10;
+			GM.MyData.items.Add(new item(2, 0, new int[] { 20, 0, 3, 0 }, 0, 99, 9));
+			GM.MyData.equipedItem = 0;
+			GM.MyData.setConfig(10, 1);
+			run.Tap("main setStatus");
+			Assert.Equal("01234", GetText("menuCanvas/goldPanel/baseblack/gold"));
+			Assert.Equal("007", GetText("menuCanvas/goldPanel/baseblack/silverKey"));
+			// Knight: attack 10 + level 10 / 5 + 3; hp (100 + 10 + 20) halved by effect 9.
+			Assert.Equal("15", GetText("statusPanel/st_attackTx"));
+			Assert.Equal("65", GetText("statusPanel/hptx"));
+			Assert.Equal("10", GetText("statusPanel/level"));
+			Assert.True(GameObject.Find("statusPanel/Badge/badge5").active);
+			Assert.False(GameObject.Find("statusPanel/Badge/badge1").active);
+		}
+	}
+
+	[Fact]
+	public void SettingsAreKeptInPlayerPrefsAndReadAtTheNextStart() {
+		using (GameRun run = Town()) {
+			Assert.True(GM.sound);
+			run.Tap("menuCanvas/configPanel clickConfig");
+			Assert.Equal(GM.message[23], GetText("menuCanvas/configPanel/title"));
+			run.Tap("menuCanvas/configPanel clickSound");
+			run.Tap("menuCanvas/configPanel clickController");
+			Assert.True(GameObject.Find("menuCanvas/configPanel/configGroup/pnl/sound/off").active);
+			run.Tap("menuCanvas/configPanel clickCloseConfig");
+			Assert.Equal(0, PlayerPrefs.GetInt("sound", 1));
+			Assert.Equal(0f, AudioListener.volume);
+			Assert.True(GameObject.Find("virtualPad").active);
+
+			run.Start();
+			Assert.False(GM.sound);
+			Assert.True(GM.virtualPad);
+		}
+	}
+
+	[Fact]
+	public void PlayGamesSignInFailsAndLeavesThePlayerSignedOut() {
+		using (GameRun run = Town()) {
+			run.Tap("main playGameLogin");
+			Assert.IsType<GooglePlayGames.PlayGamesPlatform>(Social.Active);
+			Assert.False(GM.playGameLogin);
+			Assert.False(GameObject.Find("menuCanvas/topPanel/play").active);
+			Assert.Equal(0, PlayerPrefs.GetInt("GOOGLPLAYLOGIN", 0));
+
+			run.Tap("main viewAchievement");
+			Assert.Contains("PlayGamesPlatform.ShowAchievementsUI", run.Log.ToString());
+			run.Tap("main setAchievement x");
+			Assert.DoesNotContain("ReportProgress", run.Log.ToString());
+
+			PlayerPrefs.SetInt("GOOGLPLAYLOGIN", 1);
+			run.Tap("main playGameAutoLogin");
+			Assert.Contains("Social: sign-in asked, no account (fails)", run.Log.ToString());
+			Assert.False(GM.playGameLogin);
+		}
+	}
+
+	[Fact]
+	public void ReviewPromptOpensAtTheTenthCountAndRemembersTheAnswer() {
+		using (GameRun run = Town()) {
+			for (int i = 0; i < 9; i++) run.Tap("frontCanvas/reviewDialog addPleaseReview");
+			run.Tap("frontCanvas/reviewDialog pleaseReview");
+			Assert.Equal(string.Empty, GetText("frontCanvas/reviewDialog/waku/comment"));
+			run.Tap("frontCanvas/reviewDialog addPleaseReview");
+			run.Tap("frontCanvas/reviewDialog pleaseReview");
+			Assert.Equal(1f, GameObject.Find("frontCanvas/reviewDialog").GetComponent<CanvasGroup>().alpha);
+			Assert.Equal(GM.message[34], GetText("frontCanvas/reviewDialog/waku/comment"));
+
+			run.Tap("frontCanvas/reviewDialog clickOK");
+			Assert.Contains("Application.OpenURL market://", run.Log.ToString());
+			for (int i = 0; i < 10; i++) run.Tap("frontCanvas/reviewDialog addPleaseReview");
+			run.Tap("frontCanvas/reviewDialog pleaseReview");
+			Assert.Equal(0, PlayerPrefs.GetInt("pleaseReviewCount", -1));
+		}
+	}
+
+	[Fact]
+	public void NewsHelpAndUpdateOpenTheirPages() {
+		using (GameRun run = Town()) {
+			Assert.Equal("Version 1 is out. Tap here for the news.", GetText("newsPanel/news"));
+			run.Tap("main clickNews");
+			Assert.Contains("Application.OpenURL http://game-site.example/news", run.Log.ToString().Split('\n'));
+			run.Tap("main clickHelp");
+			Assert.True(GameObject.Find("webView").active);
+			Assert.Equal("http://game-site.example/help/English", GetText("webView/url"));
+			run.Tap("main OnApplicationPause true");
+			Assert.False(GameObject.Find("webView").active);
+			Assert.False(GameRun.Main.nowButtonPressed);
+			run.Tap("main clickUpdate");
+			Assert.Contains("Application.OpenURL https://play.google.com/store/apps/details?id=", run.Log.ToString());
+		}
+	}
+
+	[Fact]
+	public void OrientationFlipsAndTheLayoutFollows() {
+		using (GameRun run = Town()) {
+			Assert.Equal(960f, GM.ScreenWidth);
+			run.Tap("main changeOrien");
+			Assert.Equal(1, PlayerPrefs.GetInt("Landscape", 0));
+			Assert.Equal(ScreenOrientation.Landscape, Screen.orientation);
+			Assert.Equal(960f, GM.ScreenHeight);
+			Assert.Equal(1706f, GM.ScreenWidth);
+			Assert.Equal(1f, GameObject.Find("menuCanvas").GetComponent<CanvasScaler>().matchWidthOrHeight);
+
+			run.Start();
+			Assert.Equal(1, GM.Landscape);
+			run.Tap("main changeOrien");
+			Assert.Equal(0, PlayerPrefs.GetInt("Landscape", 1));
+			Assert.Equal(960f, GM.ScreenWidth);
+		}
+	}
+
+	[Fact]
+	public void RecordingIsUnsupportedAndPlayGoesOn() {
+		using (GameRun run = Town()) {
+			run.Tap("menuCanvas/configPanel clickFacecam");
+			Assert.Contains("Everyplay: FaceCamIsVideoRecordingSupported: no", run.Log.ToString());
+			run.Tap("everyPlayObj showSharing");
+			Assert.Contains("Everyplay: ShowSharingModal", run.Log.ToString());
+			run.Tap("main enterDungeon 1");
+			run.Tap("frontCanvas/mainDialog clickOK");
+			run.Tap("main clickDungeonList 0");
+			Assert.False(GameObject.Find("everyPlayObj").GetComponent<evryPlayController>().everyPlayON);
+			Assert.DoesNotContain("Everyplay: StartRecording", run.Log.ToString());
+			Assert.True(GameRun.GC.nowPlaying);
+		}
+	}
 }
