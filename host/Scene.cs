@@ -65,11 +65,17 @@ public static class Scene {
 	/// <summary>
 	/// "path method [argument]": sends the message, then runs frames until things settle.
 	/// "swipe up|down|left|right": a short swipe from the middle of the screen.
+	/// "wait seconds": frames run for that long.
+	/// An argument "@path" is the object at that path.
 	/// </summary>
 	public static void Tap(string line) {
 		string[] parts = line.Trim().Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
 		if (parts[0] == "swipe") {
 			Swipe(parts[1]);
+			return;
+		}
+		if (parts[0] == "wait") {
+			EngineLoop.Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
 			return;
 		}
 		GameObject target = GameObject.Find(parts[0]);
@@ -94,6 +100,7 @@ public static class Scene {
 	}
 
 	static object Argument(string s) {
+		if (s.StartsWith("@")) return GameObject.Find(s.Substring(1));
 		int i;
 		float f;
 		if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) return i;

@@ -1,0 +1,242 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Dungeon jobs D1 to D16 on the sample world's floors, from the host's start with taps.</summary>
+public class DungeonTests {
+	static string GetText(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
+	static dungeonController Floor { get { return GameRun.GC.newdungeon; } }
+	static playerController Hero { get { return GameRun.GC.playerScript; } }
+
+	/// <summary>Starts the game and enters row n of the sample dungeon group.</summary>
+	static GameRun EnterFloor(int row) {
+		GameRun run = new GameRun();
+		run.Tap("main pressStart");
+		run.Tap("main enterDungeon 1");
+		run.Tap("frontCanvas/mainDialog clickOK");
+		run.Tap("main clickDungeonList " + row);
+		return run;
+	}
+
+	static void Swipes(GameRun run, params string[] directions) {
+		foreach (string d in directions) run.Tap("swipe " + d);
+	}
+
+	/// <summary>Floor 101 from the start to the stairs: up the middle, left, through the key door.</summary>
+	static void ToTheStairs(GameRun run) {
+		Swipes(run, "up", "up", "up", "up", "up", "left", "left", "left", "up", "up", "up");
+	}
+
+	[Fact]
+	public void EnteringAFloorBuildsItsTilesEventsAndMonstersFromTheServersData() {
+		using (GameRun run = EnterFloor(0)) {
+			mapData map = Floor.map;
+			Assert.Equal(7, map.xsize);
+			Assert.Equal(9, map.ysize);
+			Assert.Equal(600f, Floor.dungeonTimeMax);
+			Assert.True(Floor.active);
+			Assert.NotNull(GameObject.Find("mapMeshGroup/mp62"));
+			Assert.False(map.walkable[1 + 1 * 7]);
+			Assert.False(map.walkable[3 + 1 * 7]);
+			Assert.Single(Floor.monster);
+			Assert.Equal(0, map.monsterXY[5 + 6 * 7]);
+			Assert.Equal(3, Hero.x);
+			Assert.Equal(8, Hero.y);
+			Assert.True(File.Exists(Path.Combine(run.Device, "download/bin/eventTable/101.bytes")));
+			Assert.False(GameObject.Find("loadingPanel").active);
+		}
+	}
+
+	[Fact]
+	public void TheHeroMovesOneWalkableCellAndFiresLeaveAndEnterEvents() {
+		using (GameRun run = EnterFloor(0)) {
+			Swipes(run, "down");
+			Assert.Equal(8, Hero.y);
+			Swipes(run, "left");
+			Assert.Equal(2, Hero.x);
+			Swipes(run, "right", "up", "up", "up", "up", "up", "up");
+			Assert.Equal(2, Hero.y);
+			int score = Floor.score;
+			// The star only shines after the hero has left its cell once.
+			Swipes(run, "down", "up");
+			Assert.True(Floor.score > score);
+			Swipes(run, "left", "up");
+			Assert.Equal(2, Hero.x);
+			Assert.Equal(1, Hero.y);
+			Swipes(run, "left");
+			Assert.Equal(2, Hero.x);
+		}
+	}
+
+	[Fact]
+	public void MonsterHitsTheHeroAndTheHeroHitsBackByTheFormulas() {
+		using (GameRun run = EnterFloor(0)) {
+			monsterController slime = Floor.monster[0];
+			Swipes(run, "right", "right", "up");
+			run.Tap("wait 2.5");
+			// A slime hits for 2 or 3; the Knight's defence of 50 takes half, truncated.
+			Assert.InRange(Hero.status.hp, 98, 100);
+			Swipes(run, "up");
+			Assert.Equal(5, Hero.x);
+			Assert.Equal(7, Hero.y);
+			Assert.Equal(10, slime.hp);
+
+			slime.monsterLib.speed = 100;
+			Swipes(run, "up");
+			Assert.Equal(10, slime.hp);
+		}
+	}
+
+	[Fact]
+	public void AKilledMonsterScoresCountsAndDropsItsGold() {
+		using (GameRun run = EnterFloor(0)) {
+			Swipes(run, "right", "right", "up", "up", "up");
+			Assert.Equal(100, Floor.score);
+			Assert.Equal(1, Floor.defeated);
+			Assert.Equal(-1, Floor.map.monsterXY[5 + 6 * 7]);
+			Assert.NotEqual(0, Floor.map.events[5 + 6 * 7]);
+			Swipes(run, "up");
+			Assert.InRange(Floor.gold, 5, 10);
+			Assert.Equal(0, Floor.map.events[5 + 6 * 7]);
+
+			// Kills within 1.5 s of each other score a combo: the second counts 1.1 times.
+			run.Tap("wait 2");
+			GameRun.GC.addScoreMonster(100, Hero.transform);
+			Assert.Equal(100 + 100, Floor.score);
+			GameRun.GC.addScoreMonster(100, Hero.transform);
+			Assert.Equal(100 + 100 + 110, Floor.score);
+		}
+	}
+
+	[Fact]
+	public void PickupsCountAndTheKeyOpensItsDoor() {
+		using (GameRun run = EnterFloor(0)) {
+			Swipes(run, "up", "up", "up", "up", "up");
+			Assert.Equal(5, Hero.status.itemArrow);
+			Assert.Equal(3, Hero.status.itemBom);
+			Assert.Equal(2, Hero.status.itemPotion);
+			Assert.Equal(1, Floor.key);
+			Assert.Equal(1, Floor.bigcoin);
+			Assert.Equal(4 * 50 + 200, Floor.score);
+			Swipes(run, "up", "up");
+			Assert.Equal(50, Floor.gold);
+			Swipes(run, "down", "left", "left", "left", "up");
+			Assert.Equal(0, Floor.key);
+			Assert.True(Floor.map.walkable[0 + 2 * 7]);
+			Swipes(run, "up");
+			Assert.Equal(2, Hero.y);
+		}
+	}
+
+	[Fact]
+	public void PauseStopsTimeAndDeathRetryAndQuitGoWhereTheyShould() {
+		using (GameRun run = EnterFloor(0)) {
+			run.Tap("gameController pauseClick");
+			Assert.Equal(0f, Time.timeScale);
+			Assert.True(GameObject.Find("pausePanel").active);
+			float time = Floor.dungeonTime;
+			run.Tap("wait 2");
+			Assert.Equal(time, Floor.dungeonTime);
+			run.Tap("gameController resumeClick");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.True(GameRun.GC.nowPlaying);
+
+			Swipes(run, "up");
+			run.Tap("playerController dead");
+			Assert.True(GameObject.Find("gameOverPanel").active);
+			Assert.Equal("SCORE 00050", GetText("gameOverPanel/score"));
+			Assert.Equal(1, GM.MyData.myDungeons.Find(d => d.id == 101).count);
+			Assert.Equal(50, GM.MyData.myDungeons.Find(d => d.id == 101).highScore);
+
+			dungeonController before = Floor;
+			run.Tap("gameController retryClick");
+			Assert.NotSame(before, Floor);
+			Assert.Equal(8, Hero.y);
+			Assert.Equal(Hero.status.maxhp, Hero.status.hp);
+			Assert.Equal(3, Hero.status.itemArrow);
+
+			run.Tap("gameController quitClick");
+			Assert.Equal(215, Floor.dungeonData.id);
+		}
+	}
+
+	[Fact]
+	public void ClearingAFloorKeepsTheTotalAndOpensTheNextFloor() {
+		using (GameRun run = EnterFloor(0)) {
+			Swipes(run, "up", "up", "up", "up", "up", "up", "up", "down", "left", "left", "left", "up", "up", "up");
+			Assert.Equal(GM.message[9], GetText("dialoguePanel/TextArea"));
+			run.Tap("gameController closeDialogue");
+			// score 500 (four pickups, a big coin, the chest) + no kills + the coin's bonus 100 +
+			// the whole seconds left times 10.
+			int total = 500 + 100 + (int)Floor.dungeonTime * 10;
+			Assert.Equal(total.ToString("000000"), GetText("clearPanel/scores/total"));
+			ownedDungeon record = GM.MyData.myDungeons.Find(d => d.id == 101);
+			Assert.Equal(total, record.highScore);
+			Assert.Equal(1, record.highScoreHero);
+			Assert.Equal(1, record.count);
+			Assert.Equal(1, record.bigcoin);
+			Assert.True(record.cleared);
+			Assert.Equal(550, GM.MyData.gold);
+
+			run.Tap("gameController clickClearNEXT");
+			run.Tap("gameController clickClearPanel2End");
+			Assert.NotNull(GM.MyData.myDungeons.Find(d => d.id == 102));
+			Assert.Equal("B1 " + GM.message[16], GetText("clearPanel3/clearMessage"));
+			run.Tap("gameController clickClearPanel3OK");
+			Assert.Equal(215, Floor.dungeonData.id);
+			Assert.Contains("Text: Cave Depths", run.Texts("dungeonListGrid/GridGroup"));
+		}
+	}
+
+	[Fact]
+	public void BonusChestsSpendTheFreeKeyThenSilverKeysForGoldOrAHero() {
+		using (GameRun run = EnterFloor(0)) {
+			ToTheStairs(run);
+			run.Tap("gameController closeDialogue");
+			run.Tap("gameController clickClearNEXT");
+			bonusTreasure bonus = GameRun.GC.bonus;
+			int gold = GM.MyData.gold;
+			run.Tap("gameController clickTreasure @treasureBoard/0");
+			Assert.Equal(1, GM.MyData.key);
+			run.Tap("gameController clickTreasure @treasureBoard/1");
+			Assert.Equal(0, GM.MyData.key);
+			run.Tap("gameController clickTreasure @treasureBoard/2");
+			Assert.False(bonus.checkOpend(2));
+			int expected = gold;
+			for (int i = 0; i < 2; i++) {
+				if (bonus.heroset[i]) Assert.True(GM.MyData.isOwnedHero(bonus.inheroID));
+				else expected += bonus.getGold(i);
+			}
+			Assert.Equal(expected, GM.MyData.gold);
+		}
+	}
+
+	[Fact]
+	public void ExpFromKillsRaisesTheLevelAndMaxExpFollows() {
+		using (GameRun run = EnterFloor(0)) {
+			GM.MyData.getCurrentHero().exp = 100;
+			Swipes(run, "right", "right", "up", "up", "up", "down", "left", "left");
+			ToTheStairs(run);
+			run.Tap("gameController closeDialogue");
+			Assert.Equal(2, GM.MyData.getCurrentHero().level);
+			Assert.Equal(0, GM.MyData.getCurrentHero().exp);
+			Assert.Equal(104f, GM.MAXEXP);
+			Assert.Equal("2", GetText("clearPanel/expPanel/level"));
+			Assert.True(GameObject.Find("clearPanel/OK").active);
+		}
+	}
+
+	[Fact]
+	public void PauseTakesAScreenshotThatCanBeShared() {
+		using (GameRun run = EnterFloor(0)) {
+			run.Tap("gameController pauseClick");
+			run.Tap("wait 1");
+			string shot = Path.Combine(run.Device, "ScreenShot.png");
+			Assert.True(File.Exists(shot));
+			Assert.True(GameObject.Find("pausePanel/shareButton").active);
+			run.Tap("gameController clickShare");
+			Assert.Contains("SocialConnector.Share: " + GM.message[33] + " | BlockQuest http://game.example/ " + shot, run.Log.ToString());
+		}
+	}
+}
