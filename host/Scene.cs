@@ -28,6 +28,9 @@ public static class Scene {
 		settings.DUNGEON_PURCHASE = false;
 		settings.EVRYPLAY_ON = true;
 
+		// Damage numbers find their canvas three parents up (UInumber.setPosition).
+		GameObject.Find("gameCanvas/damageArea/damagePanel");
+
 		GameObject www = Root("wwwWrapper", roots);
 		www.AddComponent<wwwWrapper>();
 		www.AddComponent<savedata>();
