@@ -1431,6 +1431,7 @@ public class gameController : MonoBehaviour {
 				                                                                              "oncomplete", "expAnime100", "oncompletetarget", gameObject));
 			}
 		} else {
+			mainConttoller.nowHero.exp = 0;
 			expAnimeEnd();
 		}
 	}

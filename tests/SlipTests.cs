@@ -24,4 +24,23 @@ public class SlipTests {
 			Assert.Equal("2", GetText("statusPanel/item3tx"));
 		}
 	}
+
+	[Fact]
+	public void ClearAtTheLevelCapEndsTheExpAnimation() {
+		using (GameRun run = new GameRun()) {
+			run.Tap("main pressStart");
+			run.Tap("main enterDungeon 1");
+			run.Tap("frontCanvas/mainDialog clickOK");
+			run.Tap("main clickDungeonList 0");
+			ownedHero hero = GM.MyData.getCurrentHero();
+			hero.level = GM.MAXLEVEL;
+			hero.exp = GM.MAXLEVEL * GM.MAXLEVEL + 99;
+			foreach (string d in new string[] { "right", "right", "up", "up", "up", "down", "left", "left",
+				"up", "up", "up", "up", "up", "left", "left", "left", "up", "up", "up" }) run.Tap("swipe " + d);
+			run.Tap("gameController closeDialogue");
+			Assert.Equal(GM.MAXLEVEL, hero.level);
+			Assert.Equal(0, hero.exp);
+			Assert.True(GameObject.Find("clearPanel/OK").active);
+		}
+	}
 }
