@@ -43,7 +43,7 @@ public class dungeonController : MonoBehaviour {
 	public float					OrthographicSize;
 
 	public int[] checkX = new int[]{0, 0, 0, -1, 1, -1, -1, 1, 1};
-	public int[] checkY = new int[]{0, 1, -1, 0, 0, -1, 1, -1, -1};
+	public int[] checkY = new int[]{0, 1, -1, 0, 0, -1, 1, -1, 1};
 
 	public int clearSetConfigID = -1;
 	public int clearSetConfigParam = 0;

@@ -1023,7 +1023,7 @@ public class monsterController : MonoBehaviour {
 					} else {
 						changeDirection(3);}  
 				} else if (Mathf.Abs(diffMonX)<Mathf.Abs(diffMonY)) {
-					if(diffMonX>=0) {
+					if(diffMonY>=0) {
 						changeDirection(2);  
 					} else {
 						changeDirection(0);}  
@@ -1037,7 +1037,7 @@ public class monsterController : MonoBehaviour {
 						} else {
 							changeDirection(3);}  
 					} else if (Mathf.Abs(diffMonX)<Mathf.Abs(diffMonY)) {
-						if(diffMonX>=0) {
+						if(diffMonY>=0) {
 							changeDirection(2);  
 						} else {
 							changeDirection(0);}  

@@ -21,10 +21,15 @@ public sealed class GameRun : IDisposable {
 
 	public GameRun() : this(true) { }
 
-	public GameRun(bool start) {
+	public GameRun(bool start) : this(start, SampleWorld) { }
+
+	public static string SampleWorld { get { return Path.Combine(AppContext.BaseDirectory, "data"); } }
+
+	/// <summary>Starts the server on the world in dataDir (a test's own data).</summary>
+	public GameRun(bool start, string dataDir) {
 		Console.SetOut(Log);
 		Port = FreePort();
-		Server = new GameServer(Port, Path.Combine(AppContext.BaseDirectory, "data"));
+		Server = new GameServer(Port, dataDir);
 		Server.Start();
 		Device = NewDevice();
 		GameServer.PurchasePaid = false;
