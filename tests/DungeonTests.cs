@@ -239,4 +239,57 @@ public class DungeonTests {
 			Assert.Contains("SocialConnector.Share: " + GM.message[33] + " | BlockQuest http://game.example/ " + shot, run.Log.ToString());
 		}
 	}
+
+	[Fact]
+	public void FloorScriptsActAsTheEventTableSays() {
+		using (GameRun run = new GameRun()) {
+			run.Tap("main pressStart");
+			GM.MyData.myDungeons.Add(new ownedDungeon(102, 0, 0, 0, false, 1));
+			run.Tap("main enterDungeon 1");
+			run.Tap("frontCanvas/mainDialog clickOK");
+			run.Tap("main clickDungeonList 1");
+			int[] flag = Floor.dungeonFlag;
+			Swipes(run, "up", "up", "up");
+			Assert.Equal(4, Hero.y);
+			// The IF reads flag 3, which nothing has set yet.
+			Swipes(run, "left", "left");
+			Assert.Equal("Nothing happens.", GetText("shortMessagePanel/TextArea"));
+			// The switch sets flag 1 and its door opens.
+			Swipes(run, "down");
+			Assert.Equal(1, flag[1]);
+			Assert.True(Floor.map.walkable[3 + 3 * 7]);
+			// The lever sets flag 2, then its event sets flag 3.
+			Swipes(run, "right", "right", "right", "right");
+			Assert.Equal(1, flag[2]);
+			Assert.Equal(7, flag[3]);
+			Assert.Equal("The lever clicks.", GetText("shortMessagePanel/TextArea"));
+			Swipes(run, "left", "left", "left", "up");
+			Assert.Equal("The way is open.", GetText("shortMessagePanel/TextArea"));
+			// The timer rings a second later with its dialog and flag.
+			Swipes(run, "down", "down");
+			run.Tap("wait 1.5");
+			Assert.Equal(1, flag[4]);
+			Assert.Equal("The timer rang.", GetText("dialoguePanel/TextArea"));
+			run.Tap("gameController closeDialogue");
+			// The saved config slot, the light, and the colour door that wants badge 1.
+			Swipes(run, "up", "up", "right", "right", "right", "right");
+			Assert.Equal(5, GM.MyData.getConfig(20, 0));
+			Swipes(run, "left", "left", "up", "up");
+			Assert.Equal(0.3f, GameRun.GC.mainDirectionalLight.intensity, 3);
+			Swipes(run, "right", "right", "up");
+			Assert.Equal(GM.message[61], GetText("shortMessagePanel/TextArea"));
+			Assert.False(Floor.map.walkable[5 + 1 * 7]);
+			GM.MyData.setConfig(6, 1);
+			Swipes(run, "up");
+			Assert.True(Floor.map.walkable[5 + 1 * 7]);
+			// The portal back to town completes the group.
+			Swipes(run, "up", "left", "left", "up");
+			Assert.Equal("Back to town?", GetText("dialoguePanel/TextArea"));
+			run.Tap("gameController closeDialogue");
+			run.Tap("gameController clickClearNEXT");
+			run.Tap("gameController clickClearPanel2End");
+			Assert.Equal(GM.message[17], GetText("clearPanel3/clearMessage"));
+			Assert.True(GM.MyData.IsClearedDungeonFloor(102));
+		}
+	}
 }

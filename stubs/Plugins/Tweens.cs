@@ -221,9 +221,13 @@ public class iTween {
 
 	public static void ValueTo(GameObject go, Hashtable h) {
 		Run(go, h, () => {
-			float from = F(h, "from", 0f), to = F(h, "to", 1f);
 			GameObject receiver = h.ContainsKey("onupdatetarget") ? (GameObject)h["onupdatetarget"] : go;
 			string method = h.ContainsKey("onupdate") ? (string)h["onupdate"] : null;
+			if (h["from"] is Color) {
+				Color cfrom = (Color)h["from"], cto = (Color)h["to"];
+				return p => { if (method != null) receiver.SendMessage(method, Color.Lerp(cfrom, cto, p)); };
+			}
+			float from = F(h, "from", 0f), to = F(h, "to", 1f);
 			return p => { if (method != null) receiver.SendMessage(method, from + (to - from) * p); };
 		});
 	}
