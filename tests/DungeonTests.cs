@@ -292,4 +292,78 @@ public class DungeonTests {
 			Assert.True(GM.MyData.IsClearedDungeonFloor(102));
 		}
 	}
+
+	[Fact]
+	public void PotionHealsUpToMaxAndThrownItemsAreCounted() {
+		using (GameRun run = EnterFloor(2)) {
+			Swipes(run, "up");
+			// The floor's damage event: 20 halved by the Knight's defence.
+			Assert.Equal(Hero.status.maxhp - 10, Hero.status.hp);
+			run.Tap("gameController itemPotionClick");
+			Assert.Equal(Hero.status.maxhp, Hero.status.hp);
+			Assert.Equal(0, Hero.status.itemPotion);
+			run.Tap("gameController itemPotionClick");
+			Assert.Equal(0, Hero.status.itemPotion);
+			run.Tap("gameController itemArrowClick");
+			run.Tap("gameController itemBomClick");
+			Assert.Equal(2, Hero.status.itemArrow);
+			Assert.Equal(1, Hero.status.itemBom);
+		}
+	}
+
+	[Fact]
+	public void TheBoxFillsTheDeckPitIceSlidesAndAPitKills() {
+		using (GameRun run = EnterFloor(2)) {
+			Swipes(run, "left", "left", "left", "up", "up", "up", "right");
+			Assert.Equal(2, Floor.boxes[0].x);
+			Assert.False(Floor.map.walkable[3 + 3 * 7]);
+			Swipes(run, "right");
+			Assert.True(Floor.map.walkable[3 + 3 * 7]);
+			Assert.False(Floor.map.pitfall[3 + 3 * 7]);
+			Swipes(run, "right");
+			Assert.Equal(3, Hero.x);
+			// Two ice cells carry the hero on to the floor beyond.
+			Swipes(run, "right");
+			Assert.Equal(6, Hero.x);
+			Swipes(run, "up", "up", "left", "up");
+			Assert.Equal(0, Hero.status.hp);
+			Assert.True(GameObject.Find("gameOverPanel").active);
+		}
+	}
+
+	[Fact]
+	public void BloodRunsOutAndTheHeroDies() {
+		using (GameRun run = new GameRun()) {
+			GM.MyData.addHero(2);
+			GM.MyData.setCurrentHero(2);
+			run.Tap("main pressStart");
+			run.Tap("main enterDungeon 1");
+			run.Tap("frontCanvas/mainDialog clickOK");
+			run.Tap("main clickDungeonList 3");
+			// 8 seconds times the Monk's blood of 120 percent, in whole seconds.
+			Assert.Equal(9f, Floor.dungeonTimeMax);
+			float left = Floor.dungeonTime;
+			run.Tap("wait 4");
+			Assert.InRange(left - Floor.dungeonTime, 3.9f, 4.1f);
+			Assert.True(Hero.status.hp > 0);
+			run.Tap("wait 6");
+			Assert.Equal(0f, Floor.dungeonTime);
+			Assert.Equal(0, Hero.status.hp);
+			Assert.True(GameObject.Find("gameOverPanel").active);
+		}
+	}
+
+	[Fact]
+	public void TheGoldMonsterAsksForAnAdAndItsAnswerGivesACoin() {
+		using (GameRun run = EnterFloor(3)) {
+			Swipes(run, "up", "up");
+			Assert.Equal(GM.message[25], GetText("dialoguePanel/TextArea"));
+			run.Tap("gameController closeDialogue");
+			Assert.True(GM.admon);
+			Assert.Equal(1, PlayerPrefs.GetInt("admon", 0));
+			Assert.Contains("Unity Ads: Show asked, no ad shown (Failed)", run.Log.ToString());
+			Swipes(run, "up");
+			Assert.Equal(1, Floor.gold);
+		}
+	}
 }
