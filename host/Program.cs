@@ -23,6 +23,7 @@ public static class Program {
 			} catch (Exception e) {
 				Console.WriteLine("tap failed: " + e.Message);
 			}
+			if (UnityEngine.Application.quitRequested) break;
 		}
 		return 0;
 	}
