@@ -11,11 +11,8 @@ public class DungeonTests {
 
 	/// <summary>Starts the game and enters row n of the sample dungeon group.</summary>
 	static GameRun EnterFloor(int row) {
-		GameRun run = new GameRun();
-		run.Tap("main pressStart");
-		run.Tap("main enterDungeon 1");
-		run.Tap("frontCanvas/mainDialog clickOK");
-		run.Tap("main clickDungeonList " + row);
+		GameRun run = GameRun.Town();
+		run.EnterFloor(row);
 		return run;
 	}
 
@@ -242,12 +239,9 @@ public class DungeonTests {
 
 	[Fact]
 	public void FloorScriptsActAsTheEventTableSays() {
-		using (GameRun run = new GameRun()) {
-			run.Tap("main pressStart");
+		using (GameRun run = GameRun.Town()) {
 			GM.MyData.myDungeons.Add(new ownedDungeon(102, 0, 0, 0, false, 1));
-			run.Tap("main enterDungeon 1");
-			run.Tap("frontCanvas/mainDialog clickOK");
-			run.Tap("main clickDungeonList 1");
+			run.EnterFloor(1);
 			int[] flag = Floor.dungeonFlag;
 			Swipes(run, "up", "up", "up");
 			Assert.Equal(4, Hero.y);
@@ -333,13 +327,10 @@ public class DungeonTests {
 
 	[Fact]
 	public void BloodRunsOutAndTheHeroDies() {
-		using (GameRun run = new GameRun()) {
+		using (GameRun run = GameRun.Town()) {
 			GM.MyData.addHero(2);
 			GM.MyData.setCurrentHero(2);
-			run.Tap("main pressStart");
-			run.Tap("main enterDungeon 1");
-			run.Tap("frontCanvas/mainDialog clickOK");
-			run.Tap("main clickDungeonList 3");
+			run.EnterFloor(3);
 			// 8 seconds times the Monk's blood of 120 percent, in whole seconds.
 			Assert.Equal(9f, Floor.dungeonTimeMax);
 			float left = Floor.dungeonTime;

@@ -58,6 +58,20 @@ public sealed class GameRun : IDisposable {
 
 	public void Tap(string line) { Scene.Tap(line); }
 
+	/// <summary>Starts the game and plays from the title into the town.</summary>
+	public static GameRun Town() {
+		GameRun run = new GameRun();
+		run.Tap("main pressStart");
+		return run;
+	}
+
+	/// <summary>From the town, enters row n of the sample dungeon group.</summary>
+	public void EnterFloor(int row) {
+		Tap("main enterDungeon 1");
+		Tap("frontCanvas/mainDialog clickOK");
+		Tap("main clickDungeonList " + row);
+	}
+
 	public string Texts(string path) { return Scene.Texts(path); }
 
 	public static main Main { get { return GameObject.Find("main").GetComponent<main>(); } }

@@ -7,15 +7,9 @@ public class MenuTests {
 	static string GetText(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 	static string Message() { return GetText("frontCanvas/messageView/waku/comment"); }
 
-	static GameRun Town() {
-		GameRun run = new GameRun();
-		run.Tap("main pressStart");
-		return run;
-	}
-
 	[Fact]
 	public void FloorListComesFromTheServerAndTheChosenFloorStarts() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			run.Tap("main enterDungeon 1");
 			run.Tap("frontCanvas/mainDialog clickOK");
 			string rows = run.Texts("dungeonListGrid/GridGroup");
@@ -35,7 +29,7 @@ public class MenuTests {
 
 	[Fact]
 	public void UnlockingAFloorCosts300GoldOrShowsTooLittleGold() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			run.Tap("main enterDungeon 1");
 			run.Tap("frontCanvas/mainDialog clickOK");
 			run.Tap("main clickUnlockDungeonFloor 1");
@@ -52,7 +46,7 @@ public class MenuTests {
 
 	[Fact]
 	public void HeroMenuChoosesAnOwnedHeroAndCancelRestoresTheLastOne() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			GM.MyData.addHero(2);
 			run.Tap("main viewHeromenu");
 			Assert.Equal(3, GameObject.Find("heromenu/heros").transform.childCount);
@@ -75,7 +69,7 @@ public class MenuTests {
 
 	[Fact]
 	public void BuyingAHeroAddsItOnlyWhenTheStoreIsPaid() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			run.Tap("main viewHeromenu");
 			run.Tap("main setHeroStatus 1");
 			Assert.True(GameObject.Find("herosPanel/buyhero").active);
@@ -91,7 +85,7 @@ public class MenuTests {
 
 	[Fact]
 	public void GoldAndBadgesAreGrantedOnlyWhenTheServerPassesThePurchase() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			run.Tap("menuCanvas/purchacePanel showPurchaseGold");
 			Assert.Equal("500G", GetText("menuCanvas/purchacePanel/buttonsMask/buttons/button0/Text"));
 			run.Tap("menuCanvas/purchacePanel/buttonsMask/buttons/button0 clickBuy");
@@ -116,7 +110,7 @@ public class MenuTests {
 
 	[Fact]
 	public void BuyingALevelCostsTheMissingExpOrStopsAtTheCap() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			run.Tap("main get100EXP");
 			run.Tap("frontCanvas/mainDialog clickOK");
 			Assert.Equal(500 - 101, GM.MyData.gold);
@@ -133,7 +127,7 @@ public class MenuTests {
 
 	[Fact]
 	public void SilverKeyCosts20GoldOrShowsTooLittleGold() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			run.Tap("main clickGetSilverKey");
 			run.Tap("frontCanvas/mainDialog clickOK");
 			Assert.Equal(480, GM.MyData.gold);
@@ -151,7 +145,7 @@ public class MenuTests {
 
 	[Fact]
 	public void HeroTombCosts100AndItsRestingPlaceGivesAHeroThenAKey() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			run.Tap("main clickHeroTomb");
 			run.Tap("frontCanvas/mainDialog clickOK");
 			Assert.Equal(400, GM.MyData.gold);
@@ -180,7 +174,7 @@ public class MenuTests {
 
 	[Fact]
 	public void ItemShopSellsForGoldUntilTheBagIsFull() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			GM.MyData.gold = 100000;
 			run.Tap("menuCanvas/itemShop showItemShop 0");
 			itemShop shop = GameObject.Find("menuCanvas/itemShop").GetComponent<itemShop>();
@@ -211,7 +205,7 @@ public class MenuTests {
 
 	[Fact]
 	public void InventoryEquipsTheChosenItemAndSellsItForHalfItsPrice() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			GM.MyData.items.Add(new item(0, 0, new int[] { 7, 0, 0, 0 }, 0, 99, 99));
 			GM.MyData.items.Add(new item(2, 0, new int[] { 0, 0, 2, 0 }, 0, 99, 99));
 			run.Tap("menuCanvas/inventory showInventory");
@@ -236,7 +230,7 @@ public class MenuTests {
 
 	[Fact]
 	public void StatusPanelShowsGoldKeysStatsWithTheItemAndBadges() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			GM.MyData.gold = 1234;
 			GM.MyData.key = 7;
 			GM.MyData.getCurrentHero().level = 10;
@@ -257,7 +251,7 @@ public class MenuTests {
 
 	[Fact]
 	public void SettingsAreKeptInPlayerPrefsAndReadAtTheNextStart() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			Assert.True(GM.sound);
 			run.Tap("menuCanvas/configPanel clickConfig");
 			Assert.Equal(GM.message[23], GetText("menuCanvas/configPanel/title"));
@@ -277,7 +271,7 @@ public class MenuTests {
 
 	[Fact]
 	public void PlayGamesSignInFailsAndLeavesThePlayerSignedOut() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			run.Tap("main playGameLogin");
 			Assert.IsType<GooglePlayGames.PlayGamesPlatform>(Social.Active);
 			Assert.False(GM.playGameLogin);
@@ -298,7 +292,7 @@ public class MenuTests {
 
 	[Fact]
 	public void ReviewPromptOpensAtTheTenthCountAndRemembersTheAnswer() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			for (int i = 0; i < 9; i++) run.Tap("frontCanvas/reviewDialog addPleaseReview");
 			run.Tap("frontCanvas/reviewDialog pleaseReview");
 			Assert.Equal(string.Empty, GetText("frontCanvas/reviewDialog/waku/comment"));
@@ -317,7 +311,7 @@ public class MenuTests {
 
 	[Fact]
 	public void NewsHelpAndUpdateOpenTheirPages() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			Assert.Equal("Version 1 is out. Tap here for the news.", GetText("newsPanel/news"));
 			run.Tap("main clickNews");
 			Assert.Contains("Application.OpenURL http://game-site.example/news", run.Log.ToString().Split('\n'));
@@ -334,7 +328,7 @@ public class MenuTests {
 
 	[Fact]
 	public void OrientationFlipsAndTheLayoutFollows() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			Assert.Equal(960f, GM.ScreenWidth);
 			run.Tap("main changeOrien");
 			Assert.Equal(1, PlayerPrefs.GetInt("Landscape", 0));
@@ -353,14 +347,12 @@ public class MenuTests {
 
 	[Fact]
 	public void RecordingIsUnsupportedAndPlayGoesOn() {
-		using (GameRun run = Town()) {
+		using (GameRun run = GameRun.Town()) {
 			run.Tap("menuCanvas/configPanel clickFacecam");
 			Assert.Contains("Everyplay: FaceCamIsVideoRecordingSupported: no", run.Log.ToString());
 			run.Tap("everyPlayObj showSharing");
 			Assert.Contains("Everyplay: ShowSharingModal", run.Log.ToString());
-			run.Tap("main enterDungeon 1");
-			run.Tap("frontCanvas/mainDialog clickOK");
-			run.Tap("main clickDungeonList 0");
+			run.EnterFloor(0);
 			Assert.False(GameObject.Find("everyPlayObj").GetComponent<evryPlayController>().everyPlayON);
 			Assert.DoesNotContain("Everyplay: StartRecording", run.Log.ToString());
 			Assert.True(GameRun.GC.nowPlaying);

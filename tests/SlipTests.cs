@@ -9,8 +9,7 @@ public class SlipTests {
 
 	[Fact]
 	public void StatusShowsEachItemCountWithItsOwnBonus() {
-		using (GameRun run = new GameRun()) {
-			run.Tap("main pressStart");
+		using (GameRun run = GameRun.Town()) {
 			// The Knight carries 3 arrows, 2 bombs and 1 potion; effect 2 adds an arrow.
 			GM.MyData.items.Add(new item(2, 0, new int[] { 0, 0, 1, 0 }, 0, 99, 2));
 			GM.MyData.equipedItem = 0;
@@ -28,11 +27,8 @@ public class SlipTests {
 
 	[Fact]
 	public void ClearAtTheLevelCapEndsTheExpAnimation() {
-		using (GameRun run = new GameRun()) {
-			run.Tap("main pressStart");
-			run.Tap("main enterDungeon 1");
-			run.Tap("frontCanvas/mainDialog clickOK");
-			run.Tap("main clickDungeonList 0");
+		using (GameRun run = GameRun.Town()) {
+			run.EnterFloor(0);
 			ownedHero hero = GM.MyData.getCurrentHero();
 			hero.level = GM.MAXLEVEL;
 			hero.exp = GM.MAXLEVEL * GM.MAXLEVEL + 99;
@@ -75,11 +71,8 @@ public class SlipTests {
 
 	[Fact]
 	public void AMonsterFleesAwayFromAHeroAboveIt() {
-		using (GameRun run = new GameRun()) {
-			run.Tap("main pressStart");
-			run.Tap("main enterDungeon 1");
-			run.Tap("frontCanvas/mainDialog clickOK");
-			run.Tap("main clickDungeonList 0");
+		using (GameRun run = GameRun.Town()) {
+			run.EnterFloor(0);
 			monsterController slime = GameRun.GC.newdungeon.monster[0];
 			slime.monsterLib.safeDistance = 1;
 			slime.monsterLib.attackmethod = 0;
