@@ -94,7 +94,6 @@ namespace UnityEngine {
 	public class WWW {
 		static readonly HttpClient client = new HttpClient();
 		public byte[] bytes { get; private set; }
-		public string error { get; private set; }
 
 		public WWW(string url) {
 			try {
@@ -104,7 +103,6 @@ namespace UnityEngine {
 					bytes = client.GetByteArrayAsync(url).GetAwaiter().GetResult();
 				}
 			} catch (Exception e) {
-				error = e.Message;
 				bytes = new byte[0];
 				Debug.Log("WWW " + url + ": " + e.Message);
 			}
