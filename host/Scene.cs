@@ -30,6 +30,8 @@ public static class Scene {
 
 		// Damage numbers find their canvas three parents up (UInumber.setPosition).
 		GameObject.Find("gameCanvas/damageArea/damagePanel");
+		// The virtual pad sits in the lower left corner, above the bottom bar.
+		GameObject.Find("VirtualPad").GetComponent<RectTransform>().anchoredPosition = new Vector2(250, 350);
 
 		GameObject www = Root("wwwWrapper", roots);
 		www.AddComponent<wwwWrapper>();
@@ -68,6 +70,8 @@ public static class Scene {
 	/// <summary>
 	/// "path method [argument]": sends the message, then runs frames until things settle.
 	/// "swipe up|down|left|right": a short swipe from the middle of the screen.
+	/// "playerController virtualPadUp" (Down, Left, Right): the pad button is pressed and held for a
+	/// step, then let go.
 	/// "wait seconds": frames run for that long.
 	/// An argument "@path" is the object at that path.
 	/// </summary>
@@ -87,7 +91,18 @@ public static class Scene {
 		} else {
 			target.SendMessage(parts[1], Argument(parts[2]));
 		}
+		if (parts[1].StartsWith("virtualPad") && !parts[1].StartsWith("virtualPadOff")) {
+			HoldPad(target, parts[1].Substring("virtualPad".Length));
+		}
 		Settle();
+	}
+
+	static void HoldPad(GameObject player, string direction) {
+		Vector2 pad = GameObject.Find("VirtualPad").GetComponent<RectTransform>().anchoredPosition;
+		Input.Press(pad * (Screen.width / 960f), TouchPhase.Stationary);
+		EngineLoop.Frame();
+		Input.Lift();
+		player.SendMessage("virtualPadOff_" + direction.ToLower());
 	}
 
 	static void Swipe(string direction) {

@@ -47,12 +47,18 @@ public class DungeonTests {
 
 	[Fact]
 	public void TheHeroMovesOneWalkableCellAndFiresLeaveAndEnterEvents() {
-		using (GameRun run = EnterFloor(0)) {
-			Swipes(run, "down");
+		using (GameRun run = GameRun.Town()) {
+			// The virtual pad is shown once the settings turn it on.
+			run.Tap("menuCanvas/configPanel clickConfig");
+			run.Tap("menuCanvas/configPanel clickController");
+			run.Tap("menuCanvas/configPanel clickCloseConfig");
+			run.EnterFloor(0);
+			run.Tap("playerController virtualPadDown");
 			Assert.Equal(8, Hero.y);
-			Swipes(run, "left");
+			run.Tap("playerController virtualPadLeft");
 			Assert.Equal(2, Hero.x);
-			Swipes(run, "right", "up", "up", "up", "up", "up", "up");
+			run.Tap("playerController virtualPadRight");
+			for (int i = 0; i < 6; i++) run.Tap("playerController virtualPadUp");
 			Assert.Equal(2, Hero.y);
 			int score = Floor.score;
 			// The star only shines after the hero has left its cell once.
