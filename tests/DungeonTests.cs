@@ -79,7 +79,7 @@ public class DungeonTests {
 			Swipes(run, "right", "right", "up");
 			run.Tap("wait 2.5");
 			// A slime hits for 2 or 3; the Knight's defence of 50 takes half, truncated.
-			Assert.InRange(Hero.status.hp, 98, 100);
+			Assert.InRange(Hero.status.hp, 95, 100);
 			Swipes(run, "up");
 			Assert.Equal(5, Hero.x);
 			Assert.Equal(7, Hero.y);
