@@ -29,7 +29,7 @@ namespace UnityEngine {
 			return t;
 		}
 
-		internal static void Cancel(GameObject target) { active.RemoveAll(t => t.target == target || (object)t.target == (object)target); }
+		internal static void Cancel(GameObject target) { active.RemoveAll(t => t.target == target); }
 		internal static void Clear() { active.Clear(); }
 
 		internal static void StepAll(float dt, float unscaledDt) {

@@ -56,7 +56,6 @@ namespace UnityEngine {
 		bool activeSelf = true;
 		internal bool placeholder;
 		internal bool isPrefab;
-		internal bool awakened;
 
 		public string tag { get; set; }
 		public int layer { get; set; }
@@ -74,7 +73,6 @@ namespace UnityEngine {
 			trans.Bind(this);
 			components.Add(trans);
 			if (!prefab) EngineLoop.roots.Add(this);
-			awakened = true;
 		}
 
 		public Transform transform { get { return trans; } }
@@ -196,7 +194,6 @@ namespace UnityEngine {
 
 		internal GameObject CloneTree(Transform parent, string cloneName) {
 			GameObject clone = new GameObject(cloneName, placeholder, false);
-			clone.awakened = false;
 			clone.activeSelf = activeSelf;
 			clone.tag = tag;
 			clone.layer = layer;
