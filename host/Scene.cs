@@ -15,6 +15,7 @@ public static class Scene {
 	/// <summary>Loads the scene and starts the game against the server at selectUrl.</summary>
 	public static void Start(string selectUrl, string dataDir) {
 		EngineLoop.Reset();
+		Resources.Prefab = Prefabs.Fill;
 		Application.persistentDataPath = dataDir;
 		GM.SERVER_SELECT = selectUrl;
 
@@ -38,14 +39,21 @@ public static class Scene {
 		www.AddComponent<savedata>();
 		www.AddComponent<ranking>();
 		Root("main", roots).AddComponent<main>();
-		Root("gameController", roots).AddComponent<gameController>();
+		// One pad under two field names: gameController.virtualPad is playerController.VirtualPad.
+		Root("gameController", roots).AddComponent<gameController>().virtualPad = GameObject.Find("VirtualPad");
 		GameObject cam = Root("Main Camera", roots);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.AddComponent<camera>();
 		Root("cameraTarget", roots).AddComponent<cameraTarget>();
-		Root("playerController", roots).AddComponent<playerController>();
-		Root("everyPlayObj", roots).AddComponent<evryPlayController>();
+		GameObject player = Root("playerController", roots);
+		player.AddComponent<playerController>();
+		// What the hits compare (the hero model keeps its own "player"), and its body.
+		player.tag = "Player";
+		Prefabs.Box(player, 1f);
+		GameObject everyPlay = Root("everyPlayObj", roots);
+		everyPlay.AddComponent<evryPlayController>();
+		GameObject.Find("menuCanvas/configPanel").AddComponent<config>().everPlayObj = everyPlay;
 		Root("purchaseHeroObj", roots).AddComponent<purchaseHeros>();
 		// Panels that the scene holds closed.
 		List<GameObject> closed = new List<GameObject>();
@@ -73,6 +81,9 @@ public static class Scene {
 	/// "playerController virtualPadUp" (Down, Left, Right): the pad button is pressed and held for a
 	/// step, then let go.
 	/// "wait seconds": frames run for that long.
+	/// "click path [n]": the Button at path (the n-th of that name beside it, 0 the first) is pressed:
+	/// its onClick listeners run.
+	/// "type path text": the text is entered in the input field at path.
 	/// An argument "@path" is the object at that path.
 	/// </summary>
 	public static void Tap(string line) {
@@ -83,6 +94,22 @@ public static class Scene {
 		}
 		if (parts[0] == "wait") {
 			EngineLoop.Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
+			return;
+		}
+		if (parts[0] == "click") {
+			GameObject button = GameObject.Find(parts[1]);
+			if (parts.Length > 2) {
+				int n = int.Parse(parts[2], CultureInfo.InvariantCulture);
+				foreach (Transform t in button.transform.parent) {
+					if (t.gameObject.name == button.name && n-- == 0) button = t.gameObject;
+				}
+			}
+			button.GetComponent<Button>().onClick.Invoke();
+			Settle();
+			return;
+		}
+		if (parts[0] == "type") {
+			GameObject.Find(parts[1]).transform.FindChild("Text").GetComponent<Text>().text = parts.Length < 3 ? string.Empty : parts[2];
 			return;
 		}
 		GameObject target = GameObject.Find(parts[0]);

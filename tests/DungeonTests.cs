@@ -159,8 +159,17 @@ public class DungeonTests {
 			Assert.Equal(Hero.status.maxhp, Hero.status.hp);
 			Assert.Equal(3, Hero.status.itemArrow);
 
-			run.Tap("gameController quitClick");
+			// From the pause panel its own buttons: retry rebuilds, quit goes back to the town.
+			run.Tap("gameController pauseClick");
+			before = Floor;
+			run.Tap("gameController pauseRetryClick");
+			Assert.NotSame(before, Floor);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.False(GameObject.Find("pausePanel").active);
+			run.Tap("gameController pauseClick");
+			run.Tap("gameController pauseQuitClick");
 			Assert.Equal(215, Floor.dungeonData.id);
+			Assert.Equal(1f, Time.timeScale);
 		}
 	}
 

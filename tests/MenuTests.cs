@@ -20,7 +20,7 @@ public class MenuTests {
 			Assert.Equal(1, record.groupID);
 			Assert.Null(GM.MyData.myDungeons.Find(d => d.id == 102));
 
-			run.Tap("main clickDungeonList 0");
+			run.Tap("click dungeonListGrid/GridGroup/dungeonListButton(Clone) 0");
 			Assert.Equal(101, GameRun.GC.newdungeon.dungeonData.id);
 			Assert.False(GameRun.GC.nowStartDungeon);
 			Assert.True(GameRun.GC.nowPlaying);
@@ -181,7 +181,7 @@ public class MenuTests {
 			item first = shop.goods[0];
 			int count = shop.goods.Count;
 			Assert.Equal(first.getPrice() + "G", GetText("menuCanvas/itemShop/Mask/GridGroup/goods0/buy/price"));
-			run.Tap("menuCanvas/itemShop clickBuy 0");
+			run.Tap("click menuCanvas/itemShop/Mask/GridGroup/goods0");
 			run.Tap("frontCanvas/mainDialog clickOK");
 			Assert.Equal(100000 - first.getPrice(), GM.MyData.gold);
 			Assert.Equal(first.getPrice(), GM.MyData.items[0].getPrice());
@@ -210,7 +210,7 @@ public class MenuTests {
 			GM.MyData.items.Add(new item(2, 0, new int[] { 0, 0, 2, 0 }, 0, 99, 99));
 			run.Tap("menuCanvas/inventory showInventory");
 			Assert.Equal(999, GM.MyData.equipedItem);
-			run.Tap("menuCanvas/inventory clickItem 1");
+			run.Tap("click menuCanvas/inventory/Mask/GridGroup/itembox1");
 			Assert.Equal(1, GM.MyData.equipedItem);
 			Assert.True(GameObject.Find("menuCanvas/inventory/Mask/GridGroup/itembox1/selectEquip").active);
 
@@ -346,16 +346,21 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void RecordingIsUnsupportedAndPlayGoesOn() {
+	public void AFloorIsRecordedFromItsStartToItsEndWithTheFaceCam() {
 		using (GameRun run = GameRun.Town()) {
 			run.Tap("menuCanvas/configPanel clickFacecam");
-			Assert.Contains("Everyplay: FaceCamIsVideoRecordingSupported: no", run.Log.ToString());
-			run.Tap("everyPlayObj showSharing");
-			Assert.Contains("Everyplay: ShowSharingModal", run.Log.ToString());
+			Assert.Contains("Everyplay: FaceCamRequestRecordingPermission: granted", run.Log.ToString());
+			evryPlayController recorder = GameObject.Find("everyPlayObj").GetComponent<evryPlayController>();
+			Assert.True(recorder.everyPlayON);
 			run.EnterFloor(0);
-			Assert.False(GameObject.Find("everyPlayObj").GetComponent<evryPlayController>().everyPlayON);
-			Assert.DoesNotContain("Everyplay: StartRecording", run.Log.ToString());
-			Assert.True(GameRun.GC.nowPlaying);
+			Assert.Contains("Everyplay: FaceCamStartSession", run.Log.ToString());
+			Assert.True(recorder.isRecording);
+			run.Tap("playerController dead");
+			Assert.False(recorder.isRecording);
+			Assert.True(recorder.isRecordingFinished);
+			Assert.Contains("Everyplay: FaceCamStopSession", run.Log.ToString());
+			Assert.Contains("Everyplay: SetMetadata Level=Cave Gate", run.Log.ToString());
+			Assert.True(GameObject.Find("gameOverPanel/Replay").active);
 		}
 	}
 }

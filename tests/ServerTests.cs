@@ -50,7 +50,7 @@ public class ServerTests {
 			run.Device = GameRun.NewDevice();
 			run.Start();
 			Assert.Equal(500, GM.MyData.gold);
-			SetText("menuCanvas/configPanel/configGroup/pnl/base4/InputField/Text", code);
+			run.Tap("type menuCanvas/configPanel/configGroup/pnl/base4/InputField " + code);
 			run.Tap("menuCanvas/configPanel clickRetrive");
 			Assert.Equal(GM.message[58], GetText("migratecodeview/waku/codeText"));
 
@@ -67,7 +67,7 @@ public class ServerTests {
 			Assert.Equal(GM.message[56], GetText("frontCanvas/messageView/waku/comment"));
 
 			SetText("frontCanvas/messageView/waku/comment", string.Empty);
-			SetText("menuCanvas/configPanel/configGroup/pnl/base4/InputField/Text", "NOSUCHCD");
+			run.Tap("type menuCanvas/configPanel/configGroup/pnl/base4/InputField NOSUCHCD");
 			run.Tap("menuCanvas/configPanel clickRetrive");
 			Assert.Equal(GM.message[56], GetText("frontCanvas/messageView/waku/comment"));
 			Assert.Equal(500, GM.MyData.gold);

@@ -2,7 +2,7 @@
 // Unity Analytics, Everyplay video recording, SocialConnector sharing and the Facebook namespaces.
 // Each logs what it was asked and answers the simplest way that lets the game go on: sign-in
 // fails, no AdMob ad is ever loaded, a Unity ad answers Failed (none shown), recording is
-// unsupported.
+// supported and keeps no video.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -107,7 +107,14 @@ public class Everyplay {
 	public delegate void RecordingStoppedDelegate();
 	public delegate void FaceCamRecordingPermissionDelegate(bool granted);
 
-	public static event ReadyForRecordingDelegate ReadyForRecording;
+	static ReadyForRecordingDelegate readyForRecording;
+	static bool recording, paused, faceCamGranted, faceCamSession;
+
+	/// <summary>The device is ready to record: a handler hears so when it is added.</summary>
+	public static event ReadyForRecordingDelegate ReadyForRecording {
+		add { readyForRecording += value; value(true); }
+		remove { readyForRecording -= value; }
+	}
 	public static event RecordingStartedDelegate RecordingStarted;
 	public static event RecordingStoppedDelegate RecordingStopped;
 	public static event FaceCamRecordingPermissionDelegate FaceCamRecordingPermission;
@@ -115,22 +122,34 @@ public class Everyplay {
 	static void Log(string what) { Debug.Log("Everyplay: " + what); }
 
 	public static void SetDisableSingleCoreDevices(bool disable) { Log("SetDisableSingleCoreDevices"); }
-	public static bool IsSupported() { Log("IsSupported: no"); return false; }
-	public static bool IsRecordingSupported() { Log("IsRecordingSupported: no"); return false; }
-	public static bool FaceCamIsVideoRecordingSupported() { Log("FaceCamIsVideoRecordingSupported: no"); return false; }
-	public static bool FaceCamIsRecordingPermissionGranted() { return false; }
-	public static void FaceCamRequestRecordingPermission() { Log("FaceCamRequestRecordingPermission"); if (FaceCamRecordingPermission != null) FaceCamRecordingPermission(false); }
+	public static bool IsSupported() { return true; }
+	public static bool IsRecordingSupported() { return true; }
+	public static bool FaceCamIsVideoRecordingSupported() { return true; }
+	public static bool FaceCamIsRecordingPermissionGranted() { return faceCamGranted; }
+	public static void FaceCamRequestRecordingPermission() {
+		Log("FaceCamRequestRecordingPermission: granted");
+		faceCamGranted = true;
+		if (FaceCamRecordingPermission != null) FaceCamRecordingPermission(true);
+	}
 	public static void FaceCamSetPreviewPositionY(int y) { }
 	public static void FaceCamSetPreviewSideWidth(int w) { }
-	public static void FaceCamStartSession() { Log("FaceCamStartSession"); }
-	public static bool FaceCamIsSessionRunning() { return false; }
-	public static void FaceCamStopSession() { Log("FaceCamStopSession"); }
-	public static void StartRecording() { Log("StartRecording: unsupported"); }
-	public static void StopRecording() { Log("StopRecording"); }
-	public static bool IsRecording() { return false; }
-	public static bool IsPaused() { return false; }
-	public static void PauseRecording() { Log("PauseRecording"); }
-	public static void ResumeRecording() { Log("ResumeRecording"); }
+	public static void FaceCamStartSession() { Log("FaceCamStartSession"); faceCamSession = true; }
+	public static bool FaceCamIsSessionRunning() { return faceCamSession; }
+	public static void FaceCamStopSession() { Log("FaceCamStopSession"); faceCamSession = false; }
+	public static void StartRecording() {
+		Log("StartRecording");
+		recording = true;
+		if (RecordingStarted != null) RecordingStarted();
+	}
+	public static void StopRecording() {
+		Log("StopRecording (no video is kept)");
+		recording = false;
+		if (RecordingStopped != null) RecordingStopped();
+	}
+	public static bool IsRecording() { return recording; }
+	public static bool IsPaused() { return paused; }
+	public static void PauseRecording() { Log("PauseRecording"); paused = true; }
+	public static void ResumeRecording() { Log("ResumeRecording"); paused = false; }
 	public static void SetMetadata(string key, object value) { Log("SetMetadata " + key + "=" + value); }
 	public static void PlayLastRecording() { Log("PlayLastRecording"); }
 	public static void ShowSharingModal() { Log("ShowSharingModal"); }

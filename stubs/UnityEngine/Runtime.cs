@@ -1,6 +1,6 @@
 // Stand-in for the engine's runtime services: game time, logging, the application, PlayerPrefs (kept
 // in a file under Application.persistentDataPath), Resources (blank prefabs and assets), the screen,
-// input (no touches) and physics (finds nothing).
+// input (one finger the host moves).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -94,6 +94,9 @@ namespace UnityEngine {
 	public static class Resources {
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
+		/// <summary>What a prefab holds (its scripts, tag, children, colliders): the host fills a blank prefab when it is first loaded.</summary>
+		public static Action<string, GameObject> Prefab;
+
 		public static Object Load(string path) { return Load(path, typeof(GameObject)); }
 
 		public static Object Load(string path, Type type) {
@@ -103,6 +106,7 @@ namespace UnityEngine {
 				o = type == typeof(GameObject) || type == typeof(Object) ? new GameObject(path.Substring(path.LastIndexOf('/') + 1), true, true) : (Object)Activator.CreateInstance(type);
 				o.name = path.Substring(path.LastIndexOf('/') + 1);
 				loaded[key] = o;
+				if (o is GameObject && Prefab != null) Prefab(path, (GameObject)o);
 			}
 			return o;
 		}
@@ -171,26 +175,6 @@ namespace UnityEngine {
 
 	public static class AudioListener {
 		public static float volume { get; set; }
-	}
-
-	public struct Ray {
-		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-	}
-
-	public struct RaycastHit {
-		public Collider collider { get { return null; } }
-		public Transform transform { get { return null; } }
-	}
-
-	public struct LayerMask {
-		public static int GetMask(params string[] layerNames) { return 0; }
-	}
-
-	public static class Physics {
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
 	}
 
 	public static class RectTransformUtility {

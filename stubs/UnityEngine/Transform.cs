@@ -58,7 +58,7 @@ namespace UnityEngine {
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
 
-		Vector3 lossyScale {
+		internal Vector3 lossyScale {
 			get {
 				Vector3 s = localScale;
 				return parentTrans == null ? s : Vector3.Scale(parentTrans.lossyScale, s);
