@@ -154,7 +154,8 @@ public static class Scene {
 		return s;
 	}
 
-	/// <summary>The texts under an object, as the screen would show them: "path: text" a line.</summary>
+	/// <summary>The texts under an object, as the screen would show them: "path: text" a line; a bar
+	/// (an object scaled across) shows its width.</summary>
 	public static string Texts(string path) {
 		StringBuilder sb = new StringBuilder();
 		Collect(GameObject.Find(path).transform, path, sb);
@@ -166,6 +167,7 @@ public static class Scene {
 		if (text != null && text.text != string.Empty) {
 			sb.Append(path).Append(t.gameObject.active ? ": " : " (hidden): ").Append(text.text).Append('\n');
 		}
+		if (t.localScale.x != 1f) sb.Append(path).Append(" (bar): ").Append(t.localScale.x.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
 		foreach (Transform child in t) Collect(child, path + "/" + child.gameObject.name, sb);
 	}
 }

@@ -302,21 +302,120 @@ public class DungeonTests {
 		}
 	}
 
+	static monsterController MonsterAt(int x, int y) {
+		return Floor.monster.Find(m => m != null && m.x == x && m.y == y);
+	}
+
+	// Floor 105 (row 4): the hero starts at (5,4) facing up; see the map in the sample world.
 	[Fact]
-	public void PotionHealsUpToMaxAndThrownItemsAreCounted() {
-		using (GameRun run = EnterFloor(2)) {
-			Swipes(run, "up");
-			// The floor's damage event: 20 halved by the Knight's defence.
-			Assert.Equal(Hero.status.maxhp - 10, Hero.status.hp);
+	public void ArrowsAndABombHitTheMonsterTheLeverTheWallAndTheIceBoxAndThePotionHeals() {
+		using (GameRun run = EnterFloor(4)) {
+			monsterController dummy = MonsterAt(2, 4), toad = MonsterAt(8, 4);
+			run.Tap("gameController itemArrowClick");
+			run.Tap("wait 1");
+			Assert.Equal("The lever clicks.", GetText("shortMessagePanel/TextArea"));
+			Assert.Equal(1, Floor.dungeonFlag[1]);
+
+			Swipes(run, "left");
+			run.Tap("gameController itemArrowClick");
+			run.Tap("wait 1");
+			Assert.Equal(10, dummy.hp);
+
+			// A bomb beside the dummy, the breakable wall (3,3) and the ice box (3,5); the hero
+			// steps back one cell, still inside the blast.
+			Swipes(run, "left");
+			run.Tap("gameController itemBomClick");
+			Swipes(run, "right");
+			int score = Floor.score;
+			run.Tap("wait 3");
+			Assert.Equal(score + 100, Floor.score);
+			Assert.Null(MonsterAt(2, 4));
+			Assert.True(Floor.map.walkable[3 + 3 * 12]);
+			Assert.Equal(40, Floor.eventTableData[Floor.map.events[3 + 3 * 12] - 1].getEventNum().action);
+			Assert.True(Floor.map.walkable[3 + 5 * 12]);
+			Assert.Equal(Hero.status.maxhp - 50, Hero.status.hp);
 			run.Tap("gameController itemPotionClick");
 			Assert.Equal(Hero.status.maxhp, Hero.status.hp);
-			Assert.Equal(0, Hero.status.itemPotion);
-			run.Tap("gameController itemPotionClick");
-			Assert.Equal(0, Hero.status.itemPotion);
+
+			// To the right the arrow stops at the wall; the toad behind it is not hit.
+			run.Tap("swipe right");
 			run.Tap("gameController itemArrowClick");
-			run.Tap("gameController itemBomClick");
-			Assert.Equal(2, Hero.status.itemArrow);
-			Assert.Equal(1, Hero.status.itemBom);
+			run.Tap("wait 2");
+			Assert.Equal(toad.monsterLib.maxhp, toad.hp);
+			Assert.Equal(0, Hero.status.itemArrow);
+		}
+	}
+
+	[Fact]
+	public void ArrowsHitByWhoShotThemIceBreaksAndAMonstersArrowPassesMonsters() {
+		using (GameRun run = EnterFloor(4)) {
+			int boxes = Floor.boxes.Count;
+			Swipes(run, "down");
+			run.Tap("gameController itemArrowClick");
+			run.Tap("wait 1");
+			Assert.Equal(boxes - 1, Floor.boxes.Count);
+			Assert.True(Floor.map.walkable[5 + 6 * 12]);
+
+			// In the bowman's column, behind the dummy (6,2): its arrows pass the dummy.
+			Swipes(run, "up", "right");
+			run.Tap("wait 3");
+			Assert.True(Hero.status.hp < Hero.status.maxhp);
+			Assert.Equal(20, MonsterAt(6, 2).hp);
+		}
+	}
+
+	[Fact]
+	public void NeedleSmokeShotsAndTheFallingFloorHurtTheHeroInTurn() {
+		using (GameRun run = EnterFloor(4)) {
+			// At the start the ball (1,7) rolled along its lane, crushed the dummy (3,7) and
+			// stopped at the wall.
+			Assert.Null(MonsterAt(3, 7));
+			Assert.Equal(4, Floor.activeEvents.Find(a => a.action == 13).eventObj.GetComponent<ball>().x);
+			int hp = Hero.status.hp;
+			Swipes(run, "down", "right", "right");
+			Assert.Equal(hp - 10, Hero.status.hp);
+			// Off and on again while the needles are up: one hit per raise.
+			Swipes(run, "left", "right");
+			Assert.Equal(hp - 10, Hero.status.hp);
+			run.Tap("wait 4");
+			Swipes(run, "left", "right");
+			Assert.Equal(hp - 20, Hero.status.hp);
+
+			// Beside the toad (8,4) its smoke; then the arrow shooter's lane (x 9) and the shell
+			// shooter's (y 2).
+			foreach (string[] route in new string[][] { new string[] { "right" }, new string[] { "right" }, new string[] { "right", "up", "up", "up" } }) {
+				Swipes(run, route);
+				run.Tap("wait 0.5");
+				hp = Hero.status.hp;
+				run.Tap("wait 2.5");
+				Assert.True(Hero.status.hp < hp);
+			}
+
+			// The falling floor (10,6) drops the hero a second after he stands on it.
+			Swipes(run, "down", "down", "down", "down");
+			Assert.True(GameRun.GC.nowPlaying);
+			run.Tap("wait 1.5");
+			Assert.Equal(0, Hero.status.hp);
+			Assert.True(Floor.map.pitfall[10 + 6 * 12]);
+		}
+	}
+
+	[Fact]
+	public void TheRaftCarriesTheHeroOverThePits() {
+		using (GameRun run = EnterFloor(4)) {
+			Swipes(run, "up", "up");
+			Transform raft = GameObject.FindWithTag("raft").transform;
+			for (int i = 0; i < 60 && raft.position.x < 6f; i++) run.Tap("wait 0.1");
+			Swipes(run, "left");
+			// Aboard, the raft carries the hero over the pits to their far end.
+			for (int i = 0; i < 60 && Hero.x != 2; i++) run.Tap("wait 0.1");
+			Assert.Equal(2, Hero.x);
+			Assert.True(GameRun.GC.nowPlaying);
+			// Off at the far side, and down to the key there.
+			Swipes(run, "left", "down");
+			Assert.Equal(1, Hero.x);
+			Assert.Equal("1", GetText("keynumber"));
+			Assert.True(GameRun.GC.nowPlaying);
 		}
 	}
 
