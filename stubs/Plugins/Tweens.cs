@@ -161,8 +161,9 @@ public class iTween {
 			GameObject receiver = h.ContainsKey("oncompletetarget") ? (GameObject)h["oncompletetarget"] : go;
 			string method = (string)h["oncomplete"];
 			t.complete = () => {
-				if (h.ContainsKey("oncompleteparams")) receiver.SendMessage(method, h["oncompleteparams"]);
-				else receiver.SendMessage(method);
+				// iTween calls back without requiring a receiver.
+				if (h.ContainsKey("oncompleteparams")) receiver.SendMessage(method, h["oncompleteparams"], true, false);
+				else receiver.SendMessage(method, null, false, false);
 			};
 		}
 	}
@@ -225,10 +226,10 @@ public class iTween {
 			string method = h.ContainsKey("onupdate") ? (string)h["onupdate"] : null;
 			if (h["from"] is Color) {
 				Color cfrom = (Color)h["from"], cto = (Color)h["to"];
-				return p => { if (method != null) receiver.SendMessage(method, Color.Lerp(cfrom, cto, p)); };
+				return p => { if (method != null) receiver.SendMessage(method, Color.Lerp(cfrom, cto, p), true, false); };
 			}
 			float from = F(h, "from", 0f), to = F(h, "to", 1f);
-			return p => { if (method != null) receiver.SendMessage(method, from + (to - from) * p); };
+			return p => { if (method != null) receiver.SendMessage(method, from + (to - from) * p, true, false); };
 		});
 	}
 

@@ -172,7 +172,8 @@ namespace UnityEngine {
 
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, true); }
 
-		internal void SendMessage(string methodName, object value, bool hasValue) {
+		/// <summary>requireReceiver false is the engine's DontRequireReceiver: no receiver is not logged.</summary>
+		internal void SendMessage(string methodName, object value, bool hasValue, bool requireReceiver = true) {
 			bool received = false;
 			foreach (Component c in components.ToArray()) {
 				MonoBehaviour mb = c as MonoBehaviour;
@@ -189,7 +190,7 @@ namespace UnityEngine {
 					Debug.LogException(e.InnerException);
 				}
 			}
-			if (!received) Debug.Log("SendMessage " + methodName + " has no receiver! (" + name + ")");
+			if (!received && requireReceiver) Debug.Log("SendMessage " + methodName + " has no receiver! (" + name + ")");
 		}
 
 		internal GameObject CloneTree(Transform parent, string cloneName) {
