@@ -27,6 +27,10 @@ public static class Prefabs {
 			if (family == "dungeonListButton") Script<dungeonListButton>(prefab).AddComponent<Button>();
 			if (family == "goods") Script<shopItem>(prefab).AddComponent<Button>();
 			if (family == "itembox") Script<inventoryItems>(prefab).AddComponent<Button>();
+			if (family == "purchaseButton") Script<purchaseButton>(prefab).AddComponent<Button>();
+			if (family == "levelUp") prefab.AddComponent<levelUP>();
+			if (family == "itemGetText") prefab.AddComponent<UIitemGet>();
+			if (family == "buyGolds") prefab.AddComponent<buyGolds>();
 			if (family == "baloon" || family == "exclamation") prefab.AddComponent<worldspaceUI>();
 			break;
 		case "effects":

@@ -69,7 +69,7 @@ public sealed class GameRun : IDisposable {
 	public void EnterFloor(int row) {
 		Tap("main enterDungeon 1");
 		Tap("frontCanvas/mainDialog clickOK");
-		Tap("main clickDungeonList " + row);
+		Tap("click dungeonListGrid/GridGroup/dungeonListButton(Clone) " + row);
 	}
 
 	public string Texts(string path) { return Scene.Texts(path); }

@@ -189,14 +189,14 @@ public class MenuTests {
 			Assert.Equal(GM.message[49], Message());
 
 			while (GM.MyData.items.Count < GM.MAXITEM) GM.MyData.items.Add(new item(0));
-			run.Tap("menuCanvas/itemShop clickBuy 0");
+			run.Tap("click menuCanvas/itemShop/Mask/GridGroup/goods0");
 			run.Tap("frontCanvas/mainDialog clickOK");
 			Assert.Equal(GM.message[129], Message());
 			Assert.Equal(GM.MAXITEM, GM.MyData.items.Count);
 
 			GM.MyData.items.RemoveAt(0);
 			GM.MyData.gold = 0;
-			run.Tap("menuCanvas/itemShop clickBuy 0");
+			run.Tap("click menuCanvas/itemShop/Mask/GridGroup/goods0");
 			run.Tap("frontCanvas/mainDialog clickOK");
 			Assert.Equal(GM.message[5], Message());
 			Assert.Equal(GM.MAXITEM - 1, GM.MyData.items.Count);
@@ -221,7 +221,7 @@ public class MenuTests {
 			Assert.Single(GM.MyData.items);
 			Assert.Equal(999, GM.MyData.equipedItem);
 
-			run.Tap("menuCanvas/inventory clickItem 0");
+			run.Tap("click menuCanvas/inventory/Mask/GridGroup/itembox0");
 			run.Tap("menuCanvas/inventory closeInventory");
 			Assert.Equal(0, GM.MyData.equipedItem);
 			Assert.False(GameObject.Find("menuCanvas/inventory").active);
