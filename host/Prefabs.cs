@@ -3,7 +3,6 @@
 // clears floors by, the children it finds, and the colliders that the contacts need, in cells of
 // GM.datasizei. A numbered family (event/fallFloor1, event/fallFloor2, ...) holds the same. In the
 // sample world mapchips/m2 is the wall block; the other chips are floors.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
