@@ -4,7 +4,6 @@
 // rigid bodies, forces, gravity, animation or particle collisions.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine {
 
@@ -114,19 +113,8 @@ namespace UnityEngine {
 		static void Enter(Collider self, Collider other) {
 			if (self.destroyed || other.destroyed) return;
 			GameObject g = self.gameObject, root = self.transform.root.gameObject;
-			foreach (GameObject target in g == root ? new GameObject[] { g } : new GameObject[] { g, root }) {
-				foreach (Component c in target.components.ToArray()) {
-					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb == null || mb.destroyed) continue;
-					MethodInfo m = EngineLoop.FindMethod(mb.GetType(), "OnTriggerEnter", true);
-					if (m == null || m.GetParameters().Length != 1) continue;
-					try {
-						m.Invoke(mb, new object[] { other });
-					} catch (TargetInvocationException e) {
-						Debug.LogException(e.InnerException);
-					}
-				}
-			}
+			g.SendMessage("OnTriggerEnter", other, true, false);
+			if (root != g) root.SendMessage("OnTriggerEnter", other, true, false);
 		}
 
 		internal static void Clear() { touching.Clear(); }
