@@ -60,6 +60,7 @@ public static class Scene {
 		Root("webView", closed).AddComponent<webview>();
 		Root("menuCanvas/inventory", closed).AddComponent<inventory>();
 		Root("menuCanvas/purchacePanel", closed).AddComponent<purchase>();
+		Root("frontCanvas/messageView", closed).AddComponent<messageView>();
 
 		// The scene is loaded: every object wakes up at once, then the first frames run.
 		foreach (GameObject g in roots) g.SetActive(true);

@@ -94,6 +94,8 @@ namespace UnityEngine {
 	public class WWW {
 		static readonly HttpClient client = new HttpClient();
 		public byte[] bytes { get; private set; }
+		/// <summary>Why the download failed; null when it did not.</summary>
+		public string error { get; private set; }
 
 		public WWW(string url) {
 			try {
@@ -104,6 +106,7 @@ namespace UnityEngine {
 				}
 			} catch (Exception e) {
 				bytes = new byte[0];
+				error = e.Message;
 				Debug.Log("WWW " + url + ": " + e.Message);
 			}
 		}

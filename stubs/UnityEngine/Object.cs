@@ -188,6 +188,8 @@ namespace UnityEngine {
 					if (routine != null) mb.StartCoroutine(routine);
 				} catch (TargetInvocationException e) {
 					Debug.LogException(e.InnerException);
+				} catch (ArgumentException) {
+					Debug.LogError("Failed to call function " + methodName + " of class " + mb.GetType().Name + " with a " + value.GetType().Name);
 				}
 			}
 			if (!received && requireReceiver) Debug.Log("SendMessage " + methodName + " has no receiver! (" + name + ")");
