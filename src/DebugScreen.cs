@@ -35,9 +35,8 @@ public class DebugScreen : MonoBehaviour {
 			// Example: 31 frames over 0.5 s gives 62 FPS, rounded to two decimal places.
 			frameRate = frame / time;
 			
-			// The heap figure is usedHeapSize / 1024, which is KB, yet it is shown beside the
-			// system memory size in MB.
-			ScreenText.text = "DEBUG\n"+(Mathf.Round(frameRate*100)/100).ToString()+" FPS"+"\n HEAP:"+Mathf.Round(Profiler.usedHeapSize/1024f)+" / "+SystemInfo.systemMemorySize+" MB";
+			// The heap figure is usedHeapSize in MB, beside the system memory size in MB.
+			ScreenText.text = "DEBUG\n"+(Mathf.Round(frameRate*100)/100).ToString()+" FPS"+"\n HEAP:"+Mathf.Round(Profiler.usedHeapSize/1048576f)+" / "+SystemInfo.systemMemorySize+" MB";
 			
 			oldTime = Time.realtimeSinceStartup;
 			frame = 0;

@@ -14,11 +14,10 @@ public class box : MonoBehaviour {
 	bool ice,tempIce;
 	
     /// <summary>
-    /// Neighbour offsets for dropped items, nearest first. The arrays differ in length; the loop
-    /// goes by dropX.Length.
+    /// Neighbour offsets for dropped items, nearest first, in pairs of dropX and dropY.
     /// </summary>
     static int[] dropX = new int[] {0,0,0,-1,1,-1,1,-1,1, 0, 0,-2,2,-1,1,-1,1,-2,-2,2,2,-2,2,-2,2,};
-    static int[] dropY = new int[] {0,-1,1, 0,1, 0,-1,-1,1, 1,-2,2, 0, 0,-2,-2,2, 2,-1,1,1,1,2,-2,2,2,};
+    static int[] dropY = new int[] {0,-1,1, 0,0,-1,-1, 1,1,-2, 2, 0,0,-2,-2,2,2,-1, 1,-1,1,-2,-2,2,2,};
 	// Use this for initialization
 	public void initialize (int x,int y,int type,int item,int itemnum) {
 
@@ -437,11 +436,13 @@ public class box : MonoBehaviour {
     }
 
     public void deckGo() {
+        // A push into the pit (nowMove) has already saved the cell's ice in nextAreaCheck.
+        bool pushed = nowMove;
         nowMove = false;
         if (GC.newdungeon.map.pitfall[x + y * GC.newdungeon.map.xsize])
         {
 
-            tempIce = GC.newdungeon.map.ice[x + y * GC.newdungeon.map.xsize];
+            if (!pushed) { tempIce = GC.newdungeon.map.ice[x + y * GC.newdungeon.map.xsize]; }
             GC.newdungeon.map.ice[x + y * GC.newdungeon.map.xsize] = ice;
 
 

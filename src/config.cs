@@ -308,7 +308,7 @@ public class config : MonoBehaviour {
 
     public void clickReset(){
         // Only the bar moves here; the value is stored when the panel closes.
-        GM.touchDistance = 27;
+        GM.touchDistance = 28;
         touchBar.gameObject.GetComponent<config_bar>().setPositionFromTouchDistance();
     }
 

@@ -268,11 +268,10 @@ public class dungeonController : MonoBehaviour {
 					int originY = GM.MyData.getConfig(1, y);
 
 					int k=0;
-					// The loop condition reads map.events before it checks k < 9, so the array is
-					// indexed with k == 9 if all nine cells are occupied. checkX/checkY list the
-					// saved cell first and then its neighbours, and the loop picks the first one
-					// that has no event.
-					for (k=0; map.events[originX  + checkX[k] + (originY + checkY[k]) * map.xsize] != 0 && k < 9; k++) {}
+					// checkX/checkY list the saved cell first and then its neighbours, and the loop
+					// picks the first one that has no event; if all nine have one, the saved cell.
+					for (k=0; k < 9 && map.events[originX  + checkX[k] + (originY + checkY[k]) * map.xsize] != 0; k++) {}
+					if (k >= checkX.Length) { k = 0; }
 					playerScript.initPosition (originX + checkX[k], originY + checkY[k]);				
 				}
 			}
@@ -356,7 +355,8 @@ public class dungeonController : MonoBehaviour {
 				checkEvent(a.option[0], x, y, rotate);
 
 				// Reads the tile's id again, because checkEvent may have replaced it with a cloned
-				// entry's id.
+				// entry's id, or cleared it (a monster spawn, for one).
+				if(map.events [x + y * map.xsize] != 0)
 				switch(eventTableData[map.events [x + y * map.xsize] - 1].selectedAction) {
 				case 34:
 					GC.actionEvent(eventTableData[map.events [x + y * map.xsize] - 1].getEventNum());
@@ -762,10 +762,13 @@ public class dungeonController : MonoBehaviour {
 			if(a.option[3] != 0) {
 				a.eventObj = GameObject.Instantiate(Resources.Load("event/warp" + a.option[3]), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90 , 0)) as GameObject;
 			}
-			// Options 0 and 1 are stored 1-based in the table and turned 0-based here, so this
-			// must run only once per eventAction.
-			a.option[0]--; // 유지보수상 매칭시키기위해 인덱스 하나 감소
-			a.option[1]--; // 유지보수상 매칭시키기위해 인덱스 하나 감소
+			// Options 0 and 1 are stored 1-based in the table and turned 0-based here, once, on the
+			// table's own entry (the cell still holds evnum); DoINeedCopy's copies of it for later
+			// tiles take the values already turned.
+			if(map.events [x + y * map.xsize] == evnum) {
+				a.option[0]--; // 유지보수상 매칭시키기위해 인덱스 하나 감소
+				a.option[1]--; // 유지보수상 매칭시키기위해 인덱스 하나 감소
+			}
 			// For this case xy is the tile index, but in case 79 xy is a warpXY slot instead.
 			a.xy = x + y * map.xsize;
 

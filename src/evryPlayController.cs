@@ -36,6 +36,14 @@ public class evryPlayController : MonoBehaviour {
 	
 	}
 
+	// The plug-in's events are static: a destroyed controller leaves them.
+	void OnDestroy () {
+		Everyplay.ReadyForRecording -= OnReadyForRecording;
+		Everyplay.RecordingStarted -= RecordingStarted;
+		Everyplay.RecordingStopped -= RecordingStopped;
+		Everyplay.FaceCamRecordingPermission -= CheckForRecordingPermission;
+	}
+
 	void OnReadyForRecording(bool enabled)
 	{
 		if(Everyplay.IsSupported()){

@@ -2655,10 +2655,10 @@ public class gameController : MonoBehaviour {
 		case 70:
 			Destroy (ea.eventObj);
 			newdungeon.map.events [ea.xy] = 0;
-			int score = (int)((100 + UnityEngine.Random.Range (0, 3) * 100) * (playerScript.status.correctionScore / 100.0f));
+			int score = 100 + UnityEngine.Random.Range (0, 3) * 100;
 			addScore (score);
 			playSE (12);
-			makeNumberPos (new Vector3 (0, -10, 0), score.ToString (), new Color (1, 1, 1), false);
+			makeNumberPos (new Vector3 (0, -10, 0), ((int)(score * (playerScript.status.correctionScore / 100.0f))).ToString (), new Color (1, 1, 1), false);
 
 			if (ea.option [1] != 0) {
 				newdungeon.dungeonFlag [ea.option [1]] ++;
@@ -3108,7 +3108,7 @@ public class gameController : MonoBehaviour {
 		iTween.ValueTo (gameObject, iTween.Hash ("from", mainDirectionalLight.intensity, "to", intensity/100,"time", tm/10.0f, "onupdate","mainlightTween" ));
 		iTween.ValueTo (gameObject, iTween.Hash ("from", playelLight.intensity, "to", intensityPl/100,"time", tm/10.0f, "onupdate","playerlightTween" ));
 		iTween.ValueTo (gameObject, iTween.Hash ("from", playelLight.range, "to", range/10.0f, "time", tm/10.0f, "onupdate","playerlightRangeTween" ));
-		iTween.ValueTo (gameObject, iTween.Hash ("from", playelLight.spotAngle, "to", angle,"time", tm/10.0f, "onupdate","playerlightAngleTween" ));
+		iTween.ValueTo (gameObject, iTween.Hash ("from", playelLight.spotAngle, "to", (float)angle,"time", tm/10.0f, "onupdate","playerlightAngleTween" ));
 		
 
 		iTween.ValueTo (gameObject, iTween.Hash ("from", mainDirectionalLight.color, "to", hexToColor(col),"time", tm/10.0f, "onupdate","lightColTween" ));
@@ -3166,7 +3166,7 @@ public class gameController : MonoBehaviour {
 		playelLight.range = value;
 	}
 
-	void playerlightAngleTween(int value){
+	void playerlightAngleTween(float value){
 		playelLight.spotAngle = (float)value;
 	}
 

@@ -62,8 +62,9 @@ public class itemArrow : MonoBehaviour {
 
     //矢がモンスターに當たった
     void OnTriggerEnter(Collider other) {
-        // Every branch ends the arrow, so it deals damage or triggers something at most once
-        // before it sinks.
+        // Every branch ends the arrow, and an ended arrow touches nothing more, so it deals
+        // damage or triggers something at most once before it sinks.
+        if (!active) { return; }
         if (other.gameObject.CompareTag("monster") && !isMonsters) {
             other.SendMessage("attackedFromPlayer", damage);
             endArrow();

@@ -22,10 +22,9 @@ public class levelUP : MonoBehaviour {
 
 		GetComponent<Text> ().text = tx;
 
-		GetComponent<RectTransform> ().anchoredPosition = new Vector2 (tgt.x,tgt.y);
+		localPos = new Vector2 (tgt.x,tgt.y);
+		GetComponent<RectTransform> ().anchoredPosition = localPos;
 
-		// localPos is never assigned, so the target is (0, upto) no matter where tgt placed the
-		// label.
 		LeanTween.move( gameObject.GetComponent<RectTransform>(), new Vector3(localPos.x,localPos.y + upto , 0), 1.0f ).setEase( LeanTweenType.linear ).setOnComplete(endAnime);
 	}
 

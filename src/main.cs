@@ -905,6 +905,8 @@ public class main : MonoBehaviour {
         BottomBannerShow(false);
 		GC.playSE(1);
 		menuCanvas.transform.FindChild("topPanel").gameObject.SetActive(true);
+		menuGroup = menuPanel.GetComponent<CanvasGroup>();
+		topGroup = menuCanvas.transform.FindChild("topPanel").GetComponent<CanvasGroup>();
 		
 		iTween.ValueTo(gameObject, iTween.Hash("from", 1.0f, "to", 0f, "time", 0.3f, "onupdate", "UpdateHandler", "oncomplete", "endFade2", "oncompletetarget", gameObject));
 	}
@@ -1369,7 +1371,7 @@ public class main : MonoBehaviour {
 		hitObj.GetComponent<levelUP>().setPosition(new Vector3(0,GM.ScreenHeight/2*-1,0),"LEVEL UP!",100f);
 		iTween.ScaleTo(statusPanel.transform.FindChild("exp").gameObject, iTween.Hash("x", nowHero.exp/GM.MAXEXP, "easeType", "linear", "time", 0.6f, "islocal", true, "oncomplete", "expAnimeEnd", "oncompletetarget", gameObject));
 		// A star is placed over the selected figure in the hero menu only while that menu is open.
-		if (herosPanel.active && nowHero.level >= 100) {
+		if (herosPanel.active && nowHero.level >= 99) {
 			GameObject starImage = Instantiate((GameObject)Resources.Load("UIparts/star"), new Vector3(0f,0.1f,0f),Quaternion.identity) as GameObject;
 			starImage.transform.parent = GC.UI3DCanvas.transform;
 			starImage.transform.position = heromenu.transform.FindChild("heros/"+selectedHeroList).transform.position + new Vector3(0,1.75f,0);

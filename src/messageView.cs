@@ -25,9 +25,8 @@ public class messageView : MonoBehaviour {
 		GameObject go = GameObject.Find ("gameController");
 		GC = go.GetComponent<gameController> ();
 
-		// If view is called again while the dialog is open, tmp takes the already-false value and
-		// play stays paused after closing.
-		tmp = GC.nowPlaying;
+		// Called again while the dialog is open or closing, tmp keeps the value from before it opened.
+		if (!gameObject.active) { tmp = GC.nowPlaying; }
 		GC.nowPlaying = false;
 		mainConttoller = GameObject.Find ("main").GetComponent<main> ();
 		mainConttoller.checkFont(transform.FindChild("waku/comment").GetComponent<Text> ());

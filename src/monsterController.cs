@@ -482,16 +482,16 @@ public class monsterController : MonoBehaviour {
 		int diffMonX = player.x-x;
 		int diffMonY = player.y-y;
 		int dir;
-		// Ranged monsters compare signed differences, so a player to the left always passes the
-		// first test.
+		// Ranged monsters line up with the player: within range across, they close the gap along
+		// y, else within range along y, they close it across; farther off they wait.
 		if (monsterLib.attackRange != 0) {
-			if (diffMonX <= monsterLib.attackRange) {
+			if (Mathf.Abs(diffMonX) <= monsterLib.attackRange) {
 				if (diffMonY >= 0) {
 					dir = 0;
 				} else {
 					dir = 2;
 				}
-			} else if (diffMonY <= monsterLib.attackRange) {
+			} else if (Mathf.Abs(diffMonY) <= monsterLib.attackRange) {
 				if (diffMonX >= 0) {
 					dir = 3;
 				} else {

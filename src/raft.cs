@@ -65,7 +65,7 @@ public class raft : MonoBehaviour{
 		active = true;
 	}
 	private void Update(){
-		if (GC.nowPlaying && active) {
+		if (active && GC.nowPlaying) {
 			int nextdir = 0;
 			// The position is applied before advancing, so the object trails posX/posY by one
 			// frame.

@@ -164,11 +164,11 @@ public class wwwWrapper : MonoBehaviour {
                 // ContentLength must equal exactly what is written: header bytes, plus payload,
                 // plus closing boundary.
                 request.ContentLength = boundarybytes.Length + boundaryend.Length + postData.Length;
-                Stream requestStream = request.GetRequestStream();
-                requestStream.Write(boundarybytes, 0, boundarybytes.Length);
-                requestStream.Write(postData, 0, postData.Length);
-                requestStream.Write(boundaryend, 0, boundaryend.Length);
-                requestStream.Close();
+                using (Stream requestStream = request.GetRequestStream()) {
+                    requestStream.Write(boundarybytes, 0, boundarybytes.Length);
+                    requestStream.Write(postData, 0, postData.Length);
+                    requestStream.Write(boundaryend, 0, boundaryend.Length);
+                }
             } catch (WebException webex) {
                 Debug.Log(webex.Message);
                 returnByteData = null;
@@ -189,6 +189,8 @@ public class wwwWrapper : MonoBehaviour {
                 len = st.Read(readData, 0, readData.Length);
                 ms.Write(readData, 0, len);
             } while (len != 0);
+            // Closing the response closes its stream and frees the connection for the next request.
+            response.Close();
             returnByteData = ms.ToArray();
             try {
                 // A failed decryption is handled like a failed request: it returns null, so
@@ -209,6 +211,7 @@ public class wwwWrapper : MonoBehaviour {
                 Debug.Log(response.ResponseUri); // Errorの原因とおぼしきリソースのURI
                 Debug.Log((int)response.StatusCode); // ステイタスコード
                 Debug.Log(response.StatusDescription); // エラー内容
+                response.Close();
             } else {
                 Debug.Log(webex.Message);
             }
@@ -264,9 +267,9 @@ public class wwwWrapper : MonoBehaviour {
         }
         WWW www = new WWW(checkPath);
         yield return www;
-        // This saves the bytes just downloaded. In DEBUG that happens on every call, even when a
-        // cached copy already exists.
-        if (GM.DEBUG || !GM.MyData.hasDownloadedData(dataPath)) {
+        // This saves the bytes just downloaded, unless the download failed. In DEBUG that happens
+        // on every call, even when a cached copy already exists.
+        if (www.error == null && (GM.DEBUG || !GM.MyData.hasDownloadedData(dataPath))) {
             GM.MyData.saveFile(dataPath, www.bytes);
         }
         yield return www.texture;

@@ -285,6 +285,7 @@ public class DungeonTests {
 			Assert.Equal(5, GM.MyData.getConfig(20, 0));
 			Swipes(run, "left", "left", "up", "up");
 			Assert.Equal(0.3f, GameRun.GC.mainDirectionalLight.intensity, 3);
+			Assert.Equal(90f, GameRun.GC.playelLight.spotAngle);
 			Swipes(run, "right", "right", "up");
 			Assert.Equal(GM.message[61], GetText("shortMessagePanel/TextArea"));
 			Assert.False(Floor.map.walkable[5 + 1 * 7]);
@@ -299,6 +300,94 @@ public class DungeonTests {
 			run.Tap("gameController clickClearPanel2End");
 			Assert.Equal(GM.message[17], GetText("clearPanel3/clearMessage"));
 			Assert.True(GM.MyData.IsClearedDungeonFloor(102));
+		}
+	}
+
+	/// <summary>Starts the game on a world whose floor 101 (row 0) is the map and event table given, and enters it.</summary>
+	static GameRun EnterFloor(string map, string events, params string[] moreFiles) {
+		string[] files = new string[moreFiles.Length + 4];
+		files[0] = "map/101.json";
+		files[1] = map;
+		files[2] = "eventTable/101.json";
+		files[3] = events;
+		moreFiles.CopyTo(files, 4);
+		GameRun run = new GameRun(true, GameRun.World(files));
+		run.Tap("main pressStart");
+		run.EnterFloor(0);
+		return run;
+	}
+
+	[Fact]
+	public void ABoxThatHidesAMonsterIsBuiltWithIt() {
+		// (2,1) a box whose second event spawns a slime.
+		int[] events = new int[21];
+		events[0 + 1 * 7] = 1;
+		events[2 + 1 * 7] = 2;
+		using (GameRun run = EnterFloor(GameRun.Map(7, 3, events), GameRun.Events(new int[] { 1 }, new int[] { 11, 3 }, new int[] { 2 }))) {
+			Assert.True(Floor.active);
+			Assert.Single(Floor.boxes);
+			Assert.Equal(0, Floor.map.monsterXY[2 + 1 * 7]);
+		}
+	}
+
+	[Fact]
+	public void EveryTileOfOneWarpSendsTheHeroToItsTarget() {
+		// One warp to (6,2) on two tiles, (1,1) and (4,1); the hero starts between them.
+		int[] events = new int[21];
+		events[3 + 1 * 7] = 1;
+		events[1 + 1 * 7] = 2;
+		events[4 + 1 * 7] = 2;
+		using (GameRun run = EnterFloor(GameRun.Map(7, 3, events), GameRun.Events(new int[] { 1 }, new int[] { 78, 7, 3 }))) {
+			Swipes(run, "right");
+			Assert.Equal(6, Hero.x);
+			Assert.Equal(2, Hero.y);
+		}
+	}
+
+	[Fact]
+	public void AScoreItemAddsTheNumberItShows() {
+		// The arrow pickup (3,7) of floor 101 as a score item, for a hero whose score counts 110%.
+		using (GameRun run = EnterFloor(GameRun.SampleFile("map/101.json"), GameRun.SampleFile("eventTable/101.json").Replace("\"action\":38,", "\"action\":70,"),
+			"job.json", GameRun.SampleFile("job.json").Replace("\"correctionScore\":100", "\"correctionScore\":110"))) {
+			Swipes(run, "up");
+			Assert.Contains(Floor.score, new int[] { 110, 220, 330 });
+		}
+	}
+
+	[Fact]
+	public void ARangedMonsterFarAlongItsRowClosesIn() {
+		// A slime that sees 9 cells and chases what it sees, at the far end of the hero's row,
+		// facing him.
+		int[] events = new int[21], rotateEv = new int[21];
+		events[0 + 1 * 7] = 1;
+		events[6 + 1 * 7] = 2;
+		rotateEv[6 + 1 * 7] = 1;
+		using (GameRun run = EnterFloor(GameRun.Map(7, 3, events, rotateEv), GameRun.Events(new int[] { 1 }, new int[] { 2 }),
+			"enemy.json", GameRun.SampleFile("enemy.json").Replace("\"movetype\":0", "\"movetype\":3").Replace("\"searchDistance\":0", "\"searchDistance\":9"))) {
+			monsterController slime = Floor.monster[0];
+			run.Tap("wait 3");
+			Assert.True(slime.x < 6);
+			Assert.Equal(1, slime.y);
+		}
+	}
+
+	[Fact]
+	public void AnIceBoxSunkInARisingFloorLeavesItsIceBehind() {
+		// (1,1) an ice box, (2,1) a floor that starts down and rises after 4 s, then falls again
+		// 4 s later.
+		int[] events = new int[21];
+		events[0 + 1 * 7] = 1;
+		events[1 + 1 * 7] = 2;
+		events[2 + 1 * 7] = 3;
+		using (GameRun run = EnterFloor(GameRun.Map(7, 3, events), GameRun.Events(new int[] { 1 }, new int[] { 11, 0, 1 }, new int[] { 20, 40, 40, 1 }))) {
+			box ice = Floor.boxes[0];
+			Assert.True(Floor.map.pitfall[2 + 1 * 7]);
+			Swipes(run, "right");
+			Assert.True(ice.nowFall);
+			for (int i = 0; i < 60 && ice.nowFall; i++) run.Tap("wait 0.1");
+			run.Tap("wait 0.5");
+			Assert.False(ice.nowFall);
+			Assert.False(Floor.map.ice[2 + 1 * 7]);
 		}
 	}
 

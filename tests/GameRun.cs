@@ -25,6 +25,39 @@ public sealed class GameRun : IDisposable {
 
 	public static string SampleWorld { get { return Path.Combine(AppContext.BaseDirectory, "data"); } }
 
+	public static string SampleFile(string name) { return File.ReadAllText(Path.Combine(SampleWorld, name)); }
+
+	/// <summary>A copy of the sample world in which each named file (a path under data/) holds the JSON after it.</summary>
+	public static string World(params string[] fileAndJson) {
+		string world = NewDevice();
+		foreach (string f in Directory.GetFiles(SampleWorld, "*.json", SearchOption.AllDirectories)) {
+			string to = Path.Combine(world, Path.GetRelativePath(SampleWorld, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		for (int i = 0; i < fileAndJson.Length; i += 2) File.WriteAllText(Path.Combine(world, fileAndJson[i]), fileAndJson[i + 1]);
+		return world;
+	}
+
+	/// <summary>An event table, entry n+1 holding actions[n]: the action, then its options.</summary>
+	public static string Events(params int[][] actions) {
+		string[] entries = new string[actions.Length];
+		for (int i = 0; i < actions.Length; i++) {
+			int[] option = new int[10];
+			Array.Copy(actions[i], 1, option, 0, actions[i].Length - 1);
+			entries[i] = "{\"id\":" + (i + 1) + ",\"eventActions\":[{\"action\":" + actions[i][0] + ",\"random\":10000,\"option\":[" + string.Join(",", option) + "],\"message\":[\"\",\"\",\"\"]}]}";
+		}
+		return "[" + string.Join(",", entries) + "]";
+	}
+
+	/// <summary>A map of floor cells (chip 1, or the chip given) with events, each facing its rotateEv (0 when left out).</summary>
+	public static string Map(int xsize, int ysize, int[] events, int[] rotateEv = null, int[] mapchip = null) {
+		int n = xsize * ysize;
+		if (mapchip == null) mapchip = Array.ConvertAll(new int[n], c => 1);
+		return "{\"xsize\":" + xsize + ",\"ysize\":" + ysize + ",\"mapchip\":[" + string.Join(",", mapchip) + "],\"events\":[" + string.Join(",", events) +
+			"],\"rotate\":[" + string.Join(",", new int[n]) + "],\"rotateEv\":[" + string.Join(",", rotateEv ?? new int[n]) + "]}";
+	}
+
 	/// <summary>Starts the server on the world in dataDir (a test's own data).</summary>
 	public GameRun(bool start, string dataDir) {
 		Console.SetOut(Log);

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -64,6 +65,16 @@ public class MenuTests {
 			run.Tap("main clickCancel");
 			Assert.Equal(2, GM.MyData.selectedHero);
 			Assert.Equal("Monk", GetText("statusPanel/heroname"));
+
+			// A picture is kept once downloaded; with the server down nothing is kept, so the
+			// next look downloads it again.
+			Assert.True(File.Exists(Path.Combine(run.Device, "download/img/job/monk.png")));
+			run.Server.Stop();
+			run.Tap("main viewHeromenu");
+			run.Tap("main setHeroStatus 1");
+			Assert.False(File.Exists(Path.Combine(run.Device, "download/img/job/archer.png")));
+			run.Server = new GameServer(run.Port, GameRun.SampleWorld);
+			run.Server.Start();
 		}
 	}
 
@@ -112,7 +123,12 @@ public class MenuTests {
 	public void BuyingALevelCostsTheMissingExpOrStopsAtTheCap() {
 		using (GameRun run = GameRun.Town()) {
 			run.Tap("main get100EXP");
-			run.Tap("frontCanvas/mainDialog clickOK");
+			// OK, then the bar fills and the LEVEL UP label rises 100 from where it is placed.
+			GameObject.Find("frontCanvas/mainDialog").SendMessage("clickOK");
+			run.Tap("wait 0.7");
+			RectTransform label = GameObject.Find("statusPanel/levelUp(Clone)").GetComponent<RectTransform>();
+			run.Tap("wait 1");
+			Assert.Equal(GM.ScreenHeight / 2 * -1 + 100, label.anchoredPosition.y, 1);
 			Assert.Equal(500 - 101, GM.MyData.gold);
 			Assert.Equal(2, GM.MyData.getCurrentHero().level);
 			Assert.Equal(0, GM.MyData.getCurrentHero().exp);
@@ -122,6 +138,10 @@ public class MenuTests {
 			run.Tap("main get100EXP");
 			Assert.Equal(GM.message[131], Message());
 			Assert.Equal(399, GM.MyData.gold);
+			// Asked again while the message shows, closing it still lets the town play on.
+			run.Tap("main get100EXP");
+			run.Tap("frontCanvas/messageView clickMe");
+			Assert.True(GameRun.GC.nowPlaying);
 		}
 	}
 

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -43,29 +42,23 @@ public class SlipTests {
 
 	[Fact]
 	public void ReturningToTheTownTriesEveryNeighbourOfTheSavedCell() {
-		// The saved cell (2,2) and its neighbours hold events, all but (3,3).
-		string world = GameRun.NewDevice();
-		foreach (string f in Directory.GetFiles(GameRun.SampleWorld, "*.json", SearchOption.AllDirectories)) {
-			string to = Path.Combine(world, Path.GetRelativePath(GameRun.SampleWorld, f));
-			Directory.CreateDirectory(Path.GetDirectoryName(to));
-			File.Copy(f, to);
-		}
-		int[] events = new int[25];
-		events[0 + 4 * 5] = 1;
-		foreach (int xy in new int[] { 12, 17, 7, 11, 13, 6, 16, 8 }) events[xy] = 2;
-		File.WriteAllText(Path.Combine(world, "map/215.json"), "{\"xsize\":5,\"ysize\":5,\"mapchip\":[" + string.Join(",", new string('1', 25).ToCharArray()) +
-			"],\"events\":[" + string.Join(",", events) + "],\"rotate\":[" + string.Join(",", new int[25]) + "],\"rotateEv\":[" + string.Join(",", new int[25]) + "]}");
-		File.WriteAllText(Path.Combine(world, "eventTable/215.json"),
-			"[{\"id\":1,\"eventActions\":[{\"action\":1,\"random\":10000,\"option\":[1,0,0,0,0,0],\"message\":[\"\"]}]}," +
-			"{\"id\":2,\"eventActions\":[{\"action\":71,\"random\":10000,\"option\":[0,0,0,0,0,0],\"message\":[\"\"]}]}]");
-		using (GameRun run = new GameRun(true, world)) {
-			GM.MyData.setConfig(0, 2);
-			GM.MyData.setConfig(1, 2);
-			GM.MyData.setConfig(2, 1);
-			run.Tap("main pressStart");
-			Assert.True(GameRun.GC.newdungeon.active);
-			Assert.Equal(3, GameRun.GC.playerScript.x);
-			Assert.Equal(3, GameRun.GC.playerScript.y);
+		// The saved cell (2,2) and its neighbours hold events, all but (3,3); then all nine, and
+		// the hero comes back to the saved cell.
+		foreach (int free in new int[] { 18, -1 }) {
+			int[] events = new int[25];
+			events[0 + 4 * 5] = 1;
+			foreach (int xy in new int[] { 12, 17, 7, 11, 13, 6, 16, 8, 18 }) events[xy] = xy == free ? 0 : 2;
+			string world = GameRun.World("map/215.json", GameRun.Map(5, 5, events),
+				"eventTable/215.json", GameRun.Events(new int[] { 1, 1 }, new int[] { 71 }));
+			using (GameRun run = new GameRun(true, world)) {
+				GM.MyData.setConfig(0, 2);
+				GM.MyData.setConfig(1, 2);
+				GM.MyData.setConfig(2, 1);
+				run.Tap("main pressStart");
+				Assert.True(GameRun.GC.newdungeon.active);
+				Assert.Equal(free == -1 ? 2 : 3, GameRun.GC.playerScript.x);
+				Assert.Equal(free == -1 ? 2 : 3, GameRun.GC.playerScript.y);
+			}
 		}
 	}
 
@@ -81,6 +74,23 @@ public class SlipTests {
 			run.Tap("wait 2");
 			Assert.Equal(5, slime.x);
 			Assert.Equal(7, slime.y);
+		}
+
+		// A sleeping slime that keeps 3 cells away, asked each time the hero above it comes
+		// closer: it faces away, down, whichever side of its column he is on.
+		string world = GameRun.World("eventTable/101.json", GameRun.SampleFile("eventTable/101.json").Replace("\"action\":2,\"random\":10000,\"option\":[0,0,0,0,0,0", "\"action\":2,\"random\":10000,\"option\":[0,0,0,0,0,9"),
+			"enemy.json", GameRun.SampleFile("enemy.json").Replace("\"safeDistance\":0", "\"safeDistance\":3"));
+		using (GameRun run = new GameRun(true, world)) {
+			run.Tap("main pressStart");
+			run.EnterFloor(0);
+			monsterController slime = GameRun.GC.newdungeon.monster[0];
+			foreach (string d in new string[] { "up", "up", "up", "up", "up", "right", "right", "right" }) run.Tap("swipe " + d);
+			slime.gameObject.SendMessage("checkSafeRange");
+			Assert.Equal(0, slime.direction);
+			run.Tap("swipe down");
+			Assert.Equal(4, GameRun.GC.playerScript.y);
+			slime.gameObject.SendMessage("checkSafeRange");
+			Assert.Equal(0, slime.direction);
 		}
 	}
 }

@@ -27,6 +27,11 @@ public class StartTests {
 			Assert.Equal(215, GameRun.GC.newdungeon.dungeonData.id);
 			Assert.True(GameRun.GC.nowStartDungeon);
 			Assert.True(GameRun.GC.nowPlaying);
+
+			// Back to the title: the menu fades out and the title in.
+			run.Tap("main backToTitle");
+			Assert.Equal(0f, GameObject.Find("menuPanel").GetComponent<CanvasGroup>().alpha);
+			Assert.Equal(1f, GameObject.Find("menuCanvas/topPanel").GetComponent<CanvasGroup>().alpha);
 		}
 	}
 }
