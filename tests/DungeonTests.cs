@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -305,14 +306,7 @@ public class DungeonTests {
 
 	/// <summary>Starts the game on a world whose floor 101 (row 0) is the map and event table given, and enters it.</summary>
 	static GameRun EnterFloor(string map, string events, params string[] moreFiles) {
-		string[] files = new string[moreFiles.Length + 4];
-		files[0] = "map/101.json";
-		files[1] = map;
-		files[2] = "eventTable/101.json";
-		files[3] = events;
-		moreFiles.CopyTo(files, 4);
-		GameRun run = new GameRun(true, GameRun.World(files));
-		run.Tap("main pressStart");
+		GameRun run = GameRun.Town(GameRun.World(new string[] { "map/101.json", map, "eventTable/101.json", events }.Concat(moreFiles).ToArray()));
 		run.EnterFloor(0);
 		return run;
 	}

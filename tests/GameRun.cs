@@ -92,8 +92,11 @@ public sealed class GameRun : IDisposable {
 	public void Tap(string line) { Scene.Tap(line); }
 
 	/// <summary>Starts the game and plays from the title into the town.</summary>
-	public static GameRun Town() {
-		GameRun run = new GameRun();
+	public static GameRun Town() { return Town(SampleWorld); }
+
+	/// <summary>The same on the world in dataDir.</summary>
+	public static GameRun Town(string dataDir) {
+		GameRun run = new GameRun(true, dataDir);
 		run.Tap("main pressStart");
 		return run;
 	}

@@ -80,8 +80,7 @@ public class SlipTests {
 		// closer: it faces away, down, whichever side of its column he is on.
 		string world = GameRun.World("eventTable/101.json", GameRun.SampleFile("eventTable/101.json").Replace("\"action\":2,\"random\":10000,\"option\":[0,0,0,0,0,0", "\"action\":2,\"random\":10000,\"option\":[0,0,0,0,0,9"),
 			"enemy.json", GameRun.SampleFile("enemy.json").Replace("\"safeDistance\":0", "\"safeDistance\":3"));
-		using (GameRun run = new GameRun(true, world)) {
-			run.Tap("main pressStart");
+		using (GameRun run = GameRun.Town(world)) {
 			run.EnterFloor(0);
 			monsterController slime = GameRun.GC.newdungeon.monster[0];
 			foreach (string d in new string[] { "up", "up", "up", "up", "up", "right", "right", "right" }) run.Tap("swipe " + d);
