@@ -58,13 +58,13 @@ public class eventTable
 			if( eventActions.Count > 1 ){
 				// Weighted pick: num is in 0..9999, and each action's random value adds to a
 				// running total. With weights 3000 and 7000, num 2500 picks index 0. If the
-				// weights sum to less than num, index 0 is used.
+				// weights sum to num or less, index 0 is used.
 				int num = UnityEngine.Random.Range(0, 10000);
 				int sum = 0;
 				for (int i = 0; i < eventActions.Count; i++)
 				{
 					sum += eventActions[i].random;
-					if ( num <= sum )
+					if ( num < sum )
 					{
 						ret = i;
 						break;

@@ -30,8 +30,8 @@ public class mapTable{
 
     }
     public Vector3 getChip(){
-        // Draws 0..9999; the first entry whose running weight total reaches the draw wins, and
-        // entry 0 is used when no total reaches it.
+        // Draws 0..9999; the first entry whose running weight total exceeds the draw wins, and
+        // entry 0 is used when no total exceeds it.
         int tempRand=Random.Range(0,10000);
 
         int ran=0;
@@ -40,7 +40,7 @@ public class mapTable{
         for(int count=0;count<rand.Length;count++){
             ran+=rand[count];
             
-            if(tempRand<= ran){
+            if(tempRand< ran){
                 max=count;
                 break;
             }

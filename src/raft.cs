@@ -50,6 +50,8 @@ public class raft : MonoBehaviour{
 		}
 		this.x = x;
 		this.y = y;
+		lastX = x;
+		lastY = y;
 		posX = x * 1.6f;
 		posY = y * 1.6f*-1;
 		// The raft rises from y -4 over 0.4 s and does not move until floatOK.

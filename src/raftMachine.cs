@@ -53,7 +53,7 @@ public class raftMachine : MonoBehaviour{
 	}
 	public void nextset(){
 		if (speedB != 0) {
-			speed = (int)Random.Range (speedA, speedB);
+			speed = (int)Random.Range (speedA, speedB+1);
 		} else {
 			speed = speedA;
 		}
