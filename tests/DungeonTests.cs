@@ -1,12 +1,11 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 /// <summary>Dungeon jobs D1 to D16 on the sample world's floors, from the host's start with taps.</summary>
 public class DungeonTests {
-	static string GetText(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 	static dungeonController Floor { get { return GameRun.GC.newdungeon; } }
 	static playerController Hero { get { return GameRun.GC.playerScript; } }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -109,6 +110,8 @@ public sealed class GameRun : IDisposable {
 	}
 
 	public string Texts(string path) { return Scene.Texts(path); }
+
+	public static string GetText(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 
 	public static main Main { get { return GameObject.Find("main").GetComponent<main>(); } }
 	public static gameController GC { get { return GameObject.Find("gameController").GetComponent<gameController>(); } }

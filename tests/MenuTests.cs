@@ -2,10 +2,10 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 /// <summary>Menu jobs M3 to M14 and M17 to M23, each from the host's start with taps.</summary>
 public class MenuTests {
-	static string GetText(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 	static string Message() { return GetText("frontCanvas/messageView/waku/comment"); }
 
 	[Fact]

@@ -3,11 +3,11 @@ using MsgPack;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 /// <summary>Server traffic: identifier and save, transfer, ranking, connection errors, save on pause.</summary>
 public class ServerTests {
 	static void SetText(string path, string text) { GameObject.Find(path).GetComponent<Text>().text = text; }
-	static string GetText(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 
 	[Fact]
 	public void FirstStartMakesTheSaveAndCacheThatTheSecondStartReads() {

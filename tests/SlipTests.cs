@@ -1,10 +1,9 @@
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 /// <summary>Plain slips that gave wrong results, each shown through the game's own code.</summary>
 public class SlipTests {
-	static string GetText(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 
 	[Fact]
 	public void StatusShowsEachItemCountWithItsOwnBonus() {
