@@ -55,9 +55,9 @@ public class UIitemGet : MonoBehaviour {
 		uiCamera = parentRectTrans.GetComponent<Canvas> ().worldCamera;
 		targetTrans = tgt;
 
-		Vector3 offset = Camera.main.WorldToScreenPoint( targetTrans.position);
+		Vector3 screenPos = Camera.main.WorldToScreenPoint( targetTrans.position);
 		localPos = Vector2.zero;
-		RectTransformUtility.ScreenPointToLocalPointInRectangle( parentRectTrans, offset, uiCamera, out localPos);
+		RectTransformUtility.ScreenPointToLocalPointInRectangle( parentRectTrans, screenPos, uiCamera, out localPos);
 		localPos.y += 150;
 		localPos.x += 10;
 		transform.GetComponent<RectTransform>().localPosition = localPos;

@@ -66,32 +66,32 @@ public class ball : MonoBehaviour {
                 checkMap(x, y);
                 active = true;
             } else {
-                bool frag = false;
+                bool movable = false;
                 // Direction 0 is +y (world -z), 1 is -x, 2 is -y (world +z) and 3 is +x; map y
                 // grows as world z shrinks.
                 switch (direction) {
                     case 0:
-                        frag = checkMap(x, y + 1);
+                        movable = checkMap(x, y + 1);
                         tox = 0; toy = 1;
                         moveDiff = new Vector3(0f, 0f, -0.16f);
                         break;
                     case 1:
-                        frag = checkMap(x - 1, y);
+                        movable = checkMap(x - 1, y);
                         tox = -1; toy = 0;
                         moveDiff = new Vector3(-0.16f, 0, 0f);
                         break;
                     case 2:
-                        frag = checkMap(x, y - 1);
+                        movable = checkMap(x, y - 1);
                         tox = 0; toy = -1;
                         moveDiff = new Vector3(0f, 0f, 0.16f);
                         break;
                     case 3:
-                        frag = checkMap(x + 1, y);
+                        movable = checkMap(x + 1, y);
                         tox = 1; toy = 0;
                         moveDiff = new Vector3(0.16f, 0, 0f);
                         break;
                 }
-                if (frag) {
+                if (movable) {
                     // An event with action 9 on the tile being left makes the ball-triggered
                     // events be checked again.
                     if (GC.newdungeon.map.events[x + y * GC.newdungeon.map.xsize] != 0) {

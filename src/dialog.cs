@@ -9,7 +9,7 @@ public class dialog : MonoBehaviour {
 	private CanvasGroup canvasGroup;
 	private bool endOpen;
 	public bool btnClick;
-	private bool tmp;
+	private bool tempPlaying;
 	public void view(dialogCallback Callback,string s) {
 		GameObject go = GameObject.Find ("gameController");
 		GC = go.GetComponent<gameController> ();
@@ -17,7 +17,7 @@ public class dialog : MonoBehaviour {
 		btnClick = false;
 		// Saved before pausing so closing restores the prior play state instead of always
 		// resuming.
-		tmp = GC.nowPlaying;
+		tempPlaying = GC.nowPlaying;
 		GC.nowPlaying = false;
 		mainConttoller = GameObject.Find ("main").GetComponent<main> ();
 		mainConttoller.checkFont (transform.FindChild ("waku/comment").GetComponent<Text> ());
@@ -99,7 +99,7 @@ public class dialog : MonoBehaviour {
 	/// </summary>
 	void closeDialogueOpenFinish(){
 		gameObject.SetActive (false);
-		GC.nowPlaying = tmp;
+		GC.nowPlaying = tempPlaying;
 		GC.playerScript.attack = false;
 		GC.playerScript.nowMoving = false;
 	}

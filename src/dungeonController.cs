@@ -246,7 +246,7 @@ public class dungeonController : MonoBehaviour {
 
 		// Read before DoINeedCopy runs, because a reused table entry makes DoINeedCopy overwrite
 		// this cell with the new clone's id; case 35 stores this pre-copy id as originalEventID.
-		int temptempTempTempTemp = map.events [x + y * map.xsize];
+		int originalEventID = map.events [x + y * map.xsize];
 		eventAction a = DoINeedCopy (evnum, x, y);
 		switch (a.action) {
 		case 1:	//When game start, spawn on the event. you must have at least 1.
@@ -282,11 +282,11 @@ public class dungeonController : MonoBehaviour {
 		case 2:	//monster spawn
 			int id = a.option[0];
 			GameObject temp = Instantiate(Resources.Load ("monsters/mon" + monsterLibraryData[id].objectID), new Vector3(0, 0.1f, 0), Quaternion.identity) as GameObject;
-			GameObject temptemp = new GameObject();
-			temptemp.name = "monster";
-			temptemp.tag = "monster";
-			temp.transform.parent = temptemp.transform;
-			temptemp.transform.position = new Vector3(x * 1.6f, 0, y * 1.6f * -1);
+			GameObject parentObj = new GameObject();
+			parentObj.name = "monster";
+			parentObj.tag = "monster";
+			temp.transform.parent = parentObj.transform;
+			parentObj.transform.position = new Vector3(x * 1.6f, 0, y * 1.6f * -1);
 
 			// The placeholder added here is replaced by the prefab's component at once. The list
 			// index is passed as the monster's own id, so removing entries from this list would
@@ -343,8 +343,8 @@ public class dungeonController : MonoBehaviour {
 			break;
 		case 11: // box, 뚜껑이 없으면 상자만 스폰하고 있으면 상자와 이벤트 스폰 / 이벤트 넘버는 항상 순서대로, 예를들어 상자-> 이벤트 11, 29 ~ 65 까지. 혹은 33하나
 			boxes.Add(new box());
-			GameObject temp2 = Instantiate(Resources.Load("event/box" + a.option[1]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
-			boxes[boxes.Count-1] = temp2.GetComponent<box>();
+			GameObject boxObj = Instantiate(Resources.Load("event/box" + a.option[1]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			boxes[boxes.Count-1] = boxObj.GetComponent<box>();
 			boxes[boxes.Count-1].initialize(x, y, a.option[1], a.option[2], a.option[3]);
 			map.events [x + y * map.xsize] = 0;
 
@@ -449,11 +449,11 @@ public class dungeonController : MonoBehaviour {
 			else {
 				temp = Instantiate(Resources.Load("monsters/mon" + (a.option[6]-200)), new Vector3(0, 0.1f, 0), Quaternion.identity) as GameObject;
 			}
-			temptemp = new GameObject();
-			temptemp.name = "monster";
-			temptemp.tag = "monster";
-			temp.transform.parent = temptemp.transform;
-			temptemp.transform.position = new Vector3(x * 1.6f, 0, y * 1.6f * -1);
+			parentObj = new GameObject();
+			parentObj.name = "monster";
+			parentObj.tag = "monster";
+			temp.transform.parent = parentObj.transform;
+			parentObj.transform.position = new Vector3(x * 1.6f, 0, y * 1.6f * -1);
 			monster.Add(new monsterController());
 			monster[monster.Count-1] = temp.GetComponent<monsterController>();
 			monster[monster.Count-1].initializeNPC (x, y, monster.Count-1, rotate, a.option [0], a.option [1], a.option [2], a.option [3], a.option [4], a.option [5]);
@@ -520,7 +520,7 @@ public class dungeonController : MonoBehaviour {
 			}
 			break;
 		case 35:
-			a.originalEventID = temptempTempTempTemp;
+			a.originalEventID = originalEventID;
 			map.walkable[x + y * map.xsize] = false;
 			this.dungeonFlag[a.option[0]] = a.option[2];
 			a.active = false;

@@ -140,7 +140,7 @@ public class gameController : MonoBehaviour {
 	private int pauseCount = 0;
 
 	private int lastDungeonTime;
-	private int tmtemp;
+	private int secondsLeft;
 
 	Coroutine coroutine;
 	bool tipsanime = false;
@@ -690,14 +690,14 @@ public class gameController : MonoBehaviour {
 			panel_blood.GetComponent<RectTransform> ().sizeDelta = new Vector2 ((newdungeon.dungeonTime / newdungeon.dungeonTimeMax) * 820, 10);
 			bloodtext.text = Mathf.CeilToInt (newdungeon.dungeonTime*10).ToString ();
 
-			tmtemp = (int)Mathf.Ceil (newdungeon.dungeonTime);
-			if (lastDungeonTime != tmtemp) {
+			secondsLeft = (int)Mathf.Ceil (newdungeon.dungeonTime);
+			if (lastDungeonTime != secondsLeft) {
 
 
-				if (tmtemp <= 10) {
+				if (secondsLeft <= 10) {
 					playSE (28);
 					setBloodScreen (true);
-					timeleft.GetComponent<Text>().text = tmtemp.ToString ();
+					timeleft.GetComponent<Text>().text = secondsLeft.ToString ();
 					timeleft.SetActive(true);
 					timeleftAnimator.SetBool("start", true);
 					StartCoroutine (counte10());
@@ -709,7 +709,7 @@ public class gameController : MonoBehaviour {
 
 			}
 
-			lastDungeonTime = tmtemp;
+			lastDungeonTime = secondsLeft;
 
 		}
 	}
@@ -2024,8 +2024,8 @@ public class gameController : MonoBehaviour {
 		if (playerScript.status.itemArrow > 0 && nowPlaying) {
 			setAchievement("CgkI1N-I1MECEAIQCg", 100);
 			setAchievement("CgkI1N-I1MECEAIQLw", 1);
-			GameObject besm = Instantiate (itemArrow, player.transform.position, Quaternion.identity)as GameObject;
-			besm.SendMessage ("initialize", (int)playerScript.direction);
+			GameObject shot = Instantiate (itemArrow, player.transform.position, Quaternion.identity)as GameObject;
+			shot.SendMessage ("initialize", (int)playerScript.direction);
 			playerScript.status.itemArrow--;
 			setItemsText ();
 			playSE (9);
@@ -2037,8 +2037,8 @@ public class gameController : MonoBehaviour {
 		if (playerScript.status.itemBom > 0 && nowPlaying) {
 			setAchievement("CgkI1N-I1MECEAIQBg", 100);
 			setAchievement("CgkI1N-I1MECEAIQEA", 1);
-			GameObject besm = Instantiate (itemBomball, player.transform.position, Quaternion.identity)as GameObject;
-			besm.SendMessage ("initialize", playerScript.x + playerScript.y * newdungeon.map.xsize);
+			GameObject shot = Instantiate (itemBomball, player.transform.position, Quaternion.identity)as GameObject;
+			shot.SendMessage ("initialize", playerScript.x + playerScript.y * newdungeon.map.xsize);
 			playerScript.status.itemBom--;
 			setItemsText ();
 			playSE(7);
@@ -3134,14 +3134,14 @@ public class gameController : MonoBehaviour {
 	public static Color ToRGBA(uint val)
 	{
 		// Normalizing number
-		const float orthodoxo = (1.0f / 255.0f);
+		const float inv255f = (1.0f / 255.0f);
 
 		// Pre-allocate unity color
 		Color result = Color.black;
-		result.r = orthodoxo * ((val >> 24) & 0xFF);
-		result.g = orthodoxo * ((val >> 16) & 0xFF);
-		result.b = orthodoxo * ((val >> 8)  & 0xFF);
-		result.a = orthodoxo *  (val  & 0xFF);
+		result.r = inv255f * ((val >> 24) & 0xFF);
+		result.g = inv255f * ((val >> 16) & 0xFF);
+		result.b = inv255f * ((val >> 8)  & 0xFF);
+		result.a = inv255f *  (val  & 0xFF);
 		return result;
 	}
 

@@ -42,10 +42,10 @@ public class identifierData {
     /// </summary>
     public void setIdentifier()
     {
-        string tempidentifyalname="identifier";
+        string key="identifier";
         
 		if(GM.DEBUG){
-			tempidentifyalname="identifierDev";
+			key="identifierDev";
 		}
 
         Crypt.AES cs = new Crypt.AES();
@@ -55,6 +55,6 @@ public class identifierData {
 
         string tempid = System.Convert.ToBase64String(b);
 
-        PlayerPrefs.SetString(tempidentifyalname,tempid);
+        PlayerPrefs.SetString(key,tempid);
     }
 }

@@ -341,11 +341,11 @@ static int[] levelPrice ={
             if(param[count]>0) nums+=1;
         }
 
-        int def=paramBase[kind,rank*2];
-        // Width of the rank's range, counting the max inclusively.
-        int max=(paramBase[kind,rank*2+1]+1)-paramBase[kind,rank*2];
+        int min=paramBase[kind,rank*2];
+        // Width of the rank's range, counting its maximum inclusively.
+        int width=(paramBase[kind,rank*2+1]+1)-paramBase[kind,rank*2];
 
-        price +=(int)((float)(param[kind]-def)/(float)(max)*(levelPrice[rank]/2))-(levelPrice[rank]/4) + levelPrice[rank] + (rare*100)+((nums-1)*200);
+        price +=(int)((float)(param[kind]-min)/(float)(width)*(levelPrice[rank]/2))-(levelPrice[rank]/4) + levelPrice[rank] + (rare*100)+((nums-1)*200);
 
         return (price<100 ?100:price);
     }

@@ -8,7 +8,7 @@ public class messageView : MonoBehaviour {
 	private gameController GC;
 	private main mainConttoller;
 	private bool btnClick;
-	private bool tmp;
+	private bool tempPlaying;
 	
 	// Use this for initialization
 	void Start () {
@@ -17,16 +17,17 @@ public class messageView : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Pauses play while the message is shown. The previous nowPlaying value is kept in tmp and
-	/// restored on close.
+	/// Pauses play while the message is shown. The previous nowPlaying value is kept in
+	/// tempPlaying and restored on close.
 	/// </summary>
 	public void view(string s){
 		btnClick= false;	
 		GameObject go = GameObject.Find ("gameController");
 		GC = go.GetComponent<gameController> ();
 
-		// Called again while the dialog is open or closing, tmp keeps the value from before it opened.
-		if (!gameObject.active) { tmp = GC.nowPlaying; }
+		// Called again while the dialog is open or closing, tempPlaying keeps the value from before
+		// it opened.
+		if (!gameObject.active) { tempPlaying = GC.nowPlaying; }
 		GC.nowPlaying = false;
 		mainConttoller = GameObject.Find ("main").GetComponent<main> ();
 		mainConttoller.checkFont(transform.FindChild("waku/comment").GetComponent<Text> ());
@@ -68,7 +69,7 @@ public class messageView : MonoBehaviour {
 		gameObject.SetActive (false);
 		// The player's attack and move flags are cleared so input that arrived during the dialog
 		// does not carry over.
-		GC.nowPlaying = tmp;
+		GC.nowPlaying = tempPlaying;
 		GC.playerScript.attack=false;
 		GC.playerScript.nowMoving = false;
 		

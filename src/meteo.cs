@@ -21,8 +21,8 @@ public class meteo : MonoBehaviour{
 	private void Update(){
 	}
 	private void endFall(){
-		GameObject boobObj = (GameObject)Resources.Load ("effects/bom"); 
-		var obj = Instantiate(boobObj, transform.position, Quaternion.identity) as GameObject;
+		GameObject bomObj = (GameObject)Resources.Load ("effects/bom"); 
+		var obj = Instantiate(bomObj, transform.position, Quaternion.identity) as GameObject;
 		obj.SendMessage("initializeMeteo",damage);
 		GC.shakeCamera(new Vector3(0.3f, 0.3f, 0.3f),transform.position,10);
 		// Only plays the sound within GM.SOUNDDISTANCE of the player.
