@@ -145,7 +145,7 @@ public class bonusTreasure
         getHeroRate = herorate;
 
         int max = t[goldRank].goldsRank.Length;
-        random = UnityEngine.Random.Range(0, (int)max);
+        random = UnityEngine.Random.Range(0, max);
 
         // Ten random pair swaps shuffle the chosen row in place, so later rounds start from the
         // already shuffled order. A swap of a slot with itself changes nothing.

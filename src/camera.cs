@@ -30,8 +30,7 @@ public class camera : MonoBehaviour
     {
         // The base size is the sum of global, player and dungeon sizes. In the opening the same
         // value is used as a perspective field of view.
-        float tempOrth = GM.OrthographicSize + GC.playerScript.OrthographicSize + GC.newdungeon.OrthographicSize;
-        OrthographicSize = OrthographicSizeOrigin = tempOrth;
+        OrthographicSize = OrthographicSizeOrigin = GM.OrthographicSize + GC.playerScript.OrthographicSize + GC.newdungeon.OrthographicSize;
         viewModeActive = false;
         if (GC.opening)
         {

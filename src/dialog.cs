@@ -63,7 +63,7 @@ public class dialog : MonoBehaviour {
 		iTween.ValueTo (gameObject, iTween.Hash (
 			"from", 0,
 			"to", 1,
-			"time", (float)0.2,
+			"time", 0.2f,
 			"onupdate", "UpdateHandler")
 		);
 
@@ -71,7 +71,7 @@ public class dialog : MonoBehaviour {
 		iTween.ValueTo (gameObject, iTween.Hash (
 			"from", 0,
 			"to", 1,
-			"time", (float)0.4,
+			"time", 0.4f,
 			"onupdate", "UpdateHandler2",
 			"oncomplete", "openFinish",
 			"oncompletetarget", gameObject)
@@ -87,7 +87,7 @@ public class dialog : MonoBehaviour {
 		iTween.ValueTo (gameObject, iTween.Hash (
 			"from", 1,
 			"to", 0,
-			"time", (float)0.2,
+			"time", 0.2f,
 			"onupdate", "UpdateHandler",
 			"oncomplete", "closeDialogueOpenFinish",
 			"oncompletetarget", gameObject)

@@ -229,7 +229,7 @@ public class dungeonController : MonoBehaviour {
 
 			// loading image
 			if (i % (map.xsize * map.ysize / 12) == 0) {
-				int value = (int)(((float)i / (float)(map.xsize * map.ysize)) * 100);
+				int value = (int)(((float)i / (map.xsize * map.ysize)) * 100);
 				GC.loadingPanel.transform.FindChild ("percent").gameObject.GetComponent<UnityEngine.UI.Text> ().text = value.ToString () + "%";
 				yield return null;
 			}
@@ -375,7 +375,7 @@ public class dungeonController : MonoBehaviour {
 			activeEvents.Add(new eventAction());
 			activeEvents[activeEvents.Count-1] = a;
 			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/ball" +  a.option[0]), new Vector3(x * 1.6f, 0.9f, y * 1.6f * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
-			activeEvents[activeEvents.Count-1].eventObj.SendMessage("initialize", new Vector3((float)x, (float)y, (float)rotate));
+			activeEvents[activeEvents.Count-1].eventObj.SendMessage("initialize", new Vector3(x, y, rotate));
 			map.events [x + y * map.xsize] = 0;
 			break;
 		case 14: // treasure box
@@ -399,7 +399,7 @@ public class dungeonController : MonoBehaviour {
 			activeEvents[activeEvents.Count-1].xy = x + y * map.xsize;
 			activeEvents[activeEvents.Count-1].active = false;
 			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/fallFloor"+ a.option[3]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
-			activeEvents[activeEvents.Count-1].eventObj.SendMessage("initialize_down", new Vector3((float)(x + y * map.xsize), 0, 0));
+			activeEvents[activeEvents.Count-1].eventObj.SendMessage("initialize_down", new Vector3(x + y * map.xsize, 0, 0));
 			if(a.option[3] == 5) {
 				activeEvents[activeEvents.Count-1].eventObj.SendMessage("setWalkable", false);
 			}
@@ -408,14 +408,14 @@ public class dungeonController : MonoBehaviour {
 			a.active = false;
 			map.monserWalkable[x + y * map.xsize] = false;
 			a.eventObj = Instantiate(Resources.Load("event/needletrap" + a.option[2]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
-			a.eventObj.transform.FindChild ("needle").SendMessage ("initialize", new Vector3 ((float)(x + y * map.xsize), (float)a.option [0], (float)a.option [1]));
+			a.eventObj.transform.FindChild ("needle").SendMessage ("initialize", new Vector3 (x + y * map.xsize, a.option[0], a.option[1]));
 			break;
 		case 20:
 			a.eventObj = Instantiate(Resources.Load("event/fallFloor"+ a.option[3]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			if(a.option[2] == 0)
-				a.eventObj.SendMessage("initialize", new Vector3((float)(x + y * map.xsize), (float)a.option[0], (float)a.option[1]));
+				a.eventObj.SendMessage("initialize", new Vector3(x + y * map.xsize, a.option[0], a.option[1]));
 			else
-				a.eventObj.SendMessage("initialize_down", new Vector3((float)(x + y * map.xsize), (float)a.option[0], (float)a.option[1]));
+				a.eventObj.SendMessage("initialize_down", new Vector3(x + y * map.xsize, a.option[0], a.option[1]));
 			if(a.option[3] == 5) {
 				a.eventObj.SendMessage("setWalkable", false);
 			}
@@ -481,7 +481,7 @@ public class dungeonController : MonoBehaviour {
 			// with a factor of 120 gives 72 s. Integer division truncates both the level term and
 			// the result.
 			dungeonTime = this.dungeonTimeMax = (a.option[0] * (GC.jobLibraryData[GM.MyData.selectedHero].correctionBlood + bloodItem + (GM.MyData.getCurrentHero().level / GM.BLOODRATE))) / 100;
-			this.OrthographicSize = (float)a.option[1];
+			this.OrthographicSize = a.option[1];
 			break;
 		case 30:
 			activeEvents.Add(new eventAction());
@@ -489,7 +489,7 @@ public class dungeonController : MonoBehaviour {
 			activeEvents[activeEvents.Count-1].xy = x + y * map.xsize;
 			activeEvents[activeEvents.Count-1].active = false;
 			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/fallFloor"+ a.option[3]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
-			activeEvents[activeEvents.Count-1].eventObj.SendMessage("initialize", new Vector3((float)(x + y * map.xsize), 0, 0));
+			activeEvents[activeEvents.Count-1].eventObj.SendMessage("initialize", new Vector3(x + y * map.xsize, 0, 0));
 			map.monserWalkable[x + y * map.xsize] = true;
 			if(a.option[3] == 5) {
 				activeEvents[activeEvents.Count-1].eventObj.SendMessage("setWalkable", false);
@@ -534,10 +534,10 @@ public class dungeonController : MonoBehaviour {
 			map.walkable[x + y * map.xsize] = false;
 			a.eventObj = Instantiate(Resources.Load("event/brokenwall" + a.option[0]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			if(a.option[0] == 2) {
-				a.eventObj.GetComponent<brokable>().initialize (new Vector3 ((float)(x + y * map.xsize), (float)a.option[3], (float)a.option[4]), 1);
+				a.eventObj.GetComponent<brokable>().initialize (new Vector3 (x + y * map.xsize, a.option[3], a.option[4]), 1);
 			}
 			else {
-				a.eventObj.GetComponent<brokable>().initialize (new Vector3 ((float)(x + y * map.xsize), (float)a.option[3], (float)a.option[4]), 0);
+				a.eventObj.GetComponent<brokable>().initialize (new Vector3 (x + y * map.xsize, a.option[3], a.option[4]), 0);
 			}
 			break;
 		case 37:
@@ -564,7 +564,7 @@ public class dungeonController : MonoBehaviour {
 			break;
 		case 42:
 			a.eventObj = Instantiate(Resources.Load("event/fallFloor"+ a.option[2]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
-			a.eventObj.SendMessage("initialize", new Vector3((float)(x + y * map.xsize), (float)a.option[0], (float)a.option[1]));
+			a.eventObj.SendMessage("initialize", new Vector3(x + y * map.xsize, a.option[0], a.option[1]));
 			a.xy = x + y * map.xsize;
 			if(a.option[2] == 5) {
 				a.eventObj.SendMessage("setWalkable", false);

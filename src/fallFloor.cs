@@ -141,7 +141,7 @@ public class fallFloor : MonoBehaviour {
         if (!fall) {
             checkBomb();
             GameObject p = (GameObject)Instantiate(
-                (GameObject)Resources.Load("event/bloodRemover"),
+                Resources.Load("event/bloodRemover"),
                 new Vector3(this.transform.localPosition.x, 0, this.transform.localPosition.z),
                 Quaternion.Euler(0, 0, 0)
             );

@@ -189,7 +189,7 @@ public class gameController : MonoBehaviour {
 		itemGetText = (GameObject)Resources.Load ("UIparts/itemGetText");
 
 		for(int i=0;i<comboText.Length;i++){
-			float temp = (float)i / (float)comboText.Length;
+			float temp = (float)i / comboText.Length;
 			comboColor[i] = new Color(1-(0.063f*temp),
 			                          0.41f+(0.59f*temp), 
 			                          0.57f-(0.57f*temp));
@@ -669,7 +669,7 @@ public class gameController : MonoBehaviour {
 
 		if (comboCount > 1) {
 			comboTimer = 0;
-			addScore((int)(scr*(((float)comboCount-1.0f)/10.0f+1.0f)));
+			addScore((int)(scr*((comboCount-1.0f)/10.0f+1.0f)));
 			int comboId = comboCount-2 < comboText.Length ? comboCount-2: comboText.Length-1;
 			makeComboNumber (t, comboText [comboId], comboColor[comboId]);
 
@@ -685,7 +685,7 @@ public class gameController : MonoBehaviour {
 
 	public void setStatus(){
 		if(!(nowStartDungeon || nowheroTomb)){
-			panel_hp.transform.localScale = new Vector3 ((float)playerScript.status.hp / (float)playerScript.status.maxhp, 1, 1);
+			panel_hp.transform.localScale = new Vector3 ((float)playerScript.status.hp / playerScript.status.maxhp, 1, 1);
 
 			panel_blood.GetComponent<RectTransform> ().sizeDelta = new Vector2 ((newdungeon.dungeonTime / newdungeon.dungeonTimeMax) * 820, 10);
 			bloodtext.text = Mathf.CeilToInt (newdungeon.dungeonTime*10).ToString ();
@@ -2543,7 +2543,7 @@ public class gameController : MonoBehaviour {
 			int paramValue = -1;
 			switch(ea.option[0]){
 			case 0:
-				paramValue = (int)((float)playerScript.status.hp / (float)playerScript.status.maxhp *100f);
+				paramValue = (int)((float)playerScript.status.hp / playerScript.status.maxhp *100f);
 				break;
 			case 1:
 				paramValue = (int)(newdungeon.dungeonTime / newdungeon.dungeonTimeMax *100f);
@@ -3167,7 +3167,7 @@ public class gameController : MonoBehaviour {
 	}
 
 	void playerlightAngleTween(float value){
-		playelLight.spotAngle = (float)value;
+		playelLight.spotAngle = value;
 	}
 
 	void lightColTween(Color value){

@@ -345,7 +345,7 @@ static int[] levelPrice ={
         // Width of the rank's range, counting its maximum inclusively.
         int width=(paramBase[kind,rank*2+1]+1)-paramBase[kind,rank*2];
 
-        price +=(int)((float)(param[kind]-min)/(float)(width)*(levelPrice[rank]/2))-(levelPrice[rank]/4) + levelPrice[rank] + (rare*100)+((nums-1)*200);
+        price +=(int)((float)(param[kind]-min)/width*(levelPrice[rank]/2))-(levelPrice[rank]/4) + levelPrice[rank] + (rare*100)+((nums-1)*200);
 
         return (price<100 ?100:price);
     }

@@ -15,7 +15,7 @@ public class levelUP : MonoBehaviour {
 	void Update () {
 		// Random.Range(0, 2) with int arguments returns 0 or 1, so every frame the label flashes
 		// among eight pure colours, black and white included.
-		GetComponent<Text> ().color = new Color ((float)Random.Range (0, 2), (float)Random.Range (0, 2), (float)Random.Range (0, 2));
+		GetComponent<Text> ().color = new Color (Random.Range (0, 2), Random.Range (0, 2), Random.Range (0, 2));
 	}
 
 	public void setPosition( Vector3 tgt, string tx ,float upto){

@@ -830,10 +830,10 @@ public class main : MonoBehaviour {
 	public static Color ToRGBA(uint val) {
         const float inv255f = 1.0f / 255.0f; // 1/255
         Color c = Color.black;
-        c.r = inv255f * (float)((val >> 24) & 0xFF);
-        c.g = inv255f * (float)((val >> 16) & 0xFF);
-        c.b = inv255f * (float)((val >> 8) & 0xFF);
-        c.a = inv255f * (float)((val >> 0) & 0xFF);
+        c.r = inv255f * ((val >> 24) & 0xFF);
+        c.g = inv255f * ((val >> 16) & 0xFF);
+        c.b = inv255f * ((val >> 8) & 0xFF);
+        c.a = inv255f * ((val >> 0) & 0xFF);
         return c;
     }
 	
@@ -1046,7 +1046,7 @@ public class main : MonoBehaviour {
 			if (tvSpeed >= 5) { statusPanel.transform.FindChild("st_speedTx").GetComponent<Text>().color = new Color(1, 0, 0); } else { statusPanel.transform.FindChild("st_speedTx").GetComponent<Text>().color = new Color(0.74f, 0, 1); }
 		}
 		
-		if (nowHero.level >= 99) {
+		if (nowHero.level >= GM.MAXLEVEL) {
 			statusPanel.transform.FindChild("star").gameObject.active = true;
 		} else {
 			statusPanel.transform.FindChild("star").gameObject.active = false;
@@ -1142,8 +1142,8 @@ public class main : MonoBehaviour {
 					g.GetComponent<heroSelect>().setActiveSW(true);
 				} else {
 				
-					if (GM.MyData.getHero(i1).level >= 99) {
-						GameObject starImage = Instantiate((GameObject)Resources.Load("UIparts/star"), new Vector3(0f,0.1f,0f),Quaternion.identity) as GameObject;
+					if (GM.MyData.getHero(i1).level >= GM.MAXLEVEL) {
+						GameObject starImage = Instantiate(Resources.Load("UIparts/star"), new Vector3(0f,0.1f,0f),Quaternion.identity) as GameObject;
 						starImage.transform.parent = GC.UI3DCanvas.transform;
 						starImage.transform.position = g.transform.position + new Vector3(0,1.75f,0);
 					}
@@ -1314,7 +1314,7 @@ public class main : MonoBehaviour {
 	public int setMaxEXP() {
 		// Experience needed for the next level grows with the square of the level plus 100; level
 		// 10 needs 200 and level 20 needs 500.
-		return (int)(nowHero.level*nowHero.level+100);
+		return nowHero.level*nowHero.level+100;
 	}
 	
 	public void get100EXP() {
@@ -1371,8 +1371,8 @@ public class main : MonoBehaviour {
 		hitObj.GetComponent<levelUP>().setPosition(new Vector3(0,GM.ScreenHeight/2*-1,0),"LEVEL UP!",100f);
 		iTween.ScaleTo(statusPanel.transform.FindChild("exp").gameObject, iTween.Hash("x", nowHero.exp/GM.MAXEXP, "easeType", "linear", "time", 0.6f, "islocal", true, "oncomplete", "expAnimeEnd", "oncompletetarget", gameObject));
 		// A star is placed over the selected figure in the hero menu only while that menu is open.
-		if (herosPanel.active && nowHero.level >= 99) {
-			GameObject starImage = Instantiate((GameObject)Resources.Load("UIparts/star"), new Vector3(0f,0.1f,0f),Quaternion.identity) as GameObject;
+		if (herosPanel.active && nowHero.level >= GM.MAXLEVEL) {
+			GameObject starImage = Instantiate(Resources.Load("UIparts/star"), new Vector3(0f,0.1f,0f),Quaternion.identity) as GameObject;
 			starImage.transform.parent = GC.UI3DCanvas.transform;
 			starImage.transform.position = heromenu.transform.FindChild("heros/"+selectedHeroList).transform.position + new Vector3(0,1.75f,0);
 		}

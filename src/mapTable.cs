@@ -26,8 +26,6 @@ public class mapTable{
         rand[size]=inrand;
         walkable[size]=inwalkable;
 
-        size+=1;
-
     }
     public Vector3 getChip(){
         // Draws 0..9999; the first entry whose running weight total exceeds the draw wins, and

@@ -241,7 +241,7 @@ public class monsterController : MonoBehaviour {
 	public void CheckHibernation(int id) {
 		if (HibernationID == id && Hibernation) {
 			Hibernation = false;
-			exclametion = Instantiate((GameObject)Resources.Load("UIparts/exclamation"),new Vector3(0,0.1f,0),Quaternion.identity) as GameObject;
+			exclametion = Instantiate(Resources.Load("UIparts/exclamation"),new Vector3(0,0.1f,0),Quaternion.identity) as GameObject;
 			exclametion.transform.parent = UI3DCanvas.transform;
 			exclametion.SendMessage("initialize",gameObject);
 		}
@@ -429,7 +429,7 @@ public class monsterController : MonoBehaviour {
 			found = true;
 			avoidCount = 0;
 			// A new exclamation mark appears on each fresh sighting.
-			exclametion = Instantiate((GameObject)Resources.Load("UIparts/exclamation"),new Vector3(0,0.1f,0),Quaternion.identity) as GameObject;
+			exclametion = Instantiate(Resources.Load("UIparts/exclamation"),new Vector3(0,0.1f,0),Quaternion.identity) as GameObject;
 			exclametion.transform.parent = UI3DCanvas.transform;
 			exclametion.SendMessage("initialize",gameObject);
 			lastDistance = distance;
@@ -649,7 +649,7 @@ public class monsterController : MonoBehaviour {
 	/// </summary>
 	private void moveFinish() {
 		if (monsterLib.objectID == 9) {
-			Instantiate((GameObject)Resources.Load("effects/monGoldP"),new Vector3(x*1.6f, 0.5f, y*1.6f*-1),Quaternion.Euler(-90,0,0));
+			Instantiate(Resources.Load("effects/monGoldP"),new Vector3(x*1.6f, 0.5f, y*1.6f*-1),Quaternion.Euler(-90,0,0));
 		}
 		checkAfterEvent();
 		checkEvent ();

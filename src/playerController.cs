@@ -190,7 +190,7 @@ public class playerController : MonoBehaviour {
 		if(GM.MyData.equipedItem != 999){
 			// The item hp is added first and the sum is then scaled by getHp50, truncated. For
 			// example, (100 + 20) * 1.5 gives 180.
-			status.maxhp = (int)(((float)status.maxhp + (float)GM.MyData.items[GM.MyData.equipedItem].getHp()) * GM.MyData.items[GM.MyData.equipedItem].getHp50());
+			status.maxhp = (int)(((float)status.maxhp + GM.MyData.items[GM.MyData.equipedItem].getHp()) * GM.MyData.items[GM.MyData.equipedItem].getHp50());
 			status.hp = status.maxhp;
 			attackPoint += GM.MyData.items[GM.MyData.equipedItem].getAttack();
 			deffencePoint += GM.MyData.items[GM.MyData.equipedItem].getDeffence();

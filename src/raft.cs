@@ -31,8 +31,8 @@ public class raft : MonoBehaviour{
 		speedX = 0;
 		int s = speedA;
 		if (speedB != 0) {
-			// The float range up to speedB+1, cast to int, yields speedA through speedB.
-			s = (int)Random.Range(speedA, speedB+1);
+			// The int range up to speedB+1 yields speedA through speedB.
+			s = Random.Range(speedA, speedB+1);
 		}
 		switch(dir){
 		case 0:

@@ -67,8 +67,8 @@ public class wwwWrapper : MonoBehaviour {
     public void connectingProgressText(int n, int max) {
         // The percentage is truncated, not rounded: n = 1, max = 3 shows "33%" and a bar scaled to
         // 0.333.
-        per.GetComponent<UnityEngine.UI.Text>().text = ((int)((float)n / (float)max * 100f)).ToString() + "%";
-        bar.transform.localScale = new Vector2((float)n / (float)max, 1f);
+        per.GetComponent<UnityEngine.UI.Text>().text = ((int)((float)n / max * 100f)).ToString() + "%";
+        bar.transform.localScale = new Vector2((float)n / max, 1f);
     }
     /// <summary>
     /// Opening the panel hides the progress bar; showLoadingProgress brings it back, reset to zero.
