@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-/// <summary>Dungeon jobs D1 to D16 on the sample world's floors, from the host's start with taps.</summary>
+/// <summary>The dungeon on the sample world's floors, from the host's start with taps.</summary>
 public class DungeonTests {
 	static dungeonController Floor { get { return GameRun.GC.newdungeon; } }
 	static playerController Hero { get { return GameRun.GC.playerScript; } }

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameRun;
 
-/// <summary>Menu jobs M3 to M14 and M17 to M23, each from the host's start with taps.</summary>
+/// <summary>The menus, each from the host's start with taps.</summary>
 public class MenuTests {
 	static string Message() { return GetText("frontCanvas/messageView/waku/comment"); }
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>M1 and M2: the start and the town, from the host's start against the server stand-in.</summary>
+/// <summary>The start and the town, from the host's start against the server stand-in.</summary>
 public class StartTests {
 	[Fact]
 	public void StartBuildsTheOpeningFloorAndLiftsTheBlackCover() {
