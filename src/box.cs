@@ -28,35 +28,35 @@ public class box : MonoBehaviour {
         switch (item)
         {
             case 1:
-	        GameObject prefabkey = (GameObject)Instantiate(Resources.Load("event/key"), new Vector3(x*1.6f+0.3f, 0.3f, y*1.6f*-1-0.7f), Quaternion.Euler(60,330,1.7f));
+	        GameObject prefabkey = (GameObject)Instantiate(Resources.Load("event/key"), new Vector3(x*GM.datasizei+0.3f, 0.3f, y*GM.datasizei*-1-0.7f), Quaternion.Euler(60,330,1.7f));
             prefabkey.transform.localScale = new Vector3(2.4f,2.4f,2.4f);
             Destroy (prefabkey.GetComponent<Animator>());
             prefabkey.transform.parent = transform;
                 break;
             case 2:
-            GameObject prefabarrowup = (GameObject)Instantiate(Resources.Load("event/itemArrow"), new Vector3(x*1.6f, 0, y*1.6f*-1), Quaternion.Euler(0,0,0));
+            GameObject prefabarrowup = (GameObject)Instantiate(Resources.Load("event/itemArrow"), new Vector3(x*GM.datasizei, 0, y*GM.datasizei*-1), Quaternion.Euler(0,0,0));
             prefabarrowup.transform.localScale = new Vector3(2,2,2);
 			prefabarrowup.transform.parent = transform;
                 break;
             case 3:
-            GameObject prefabbomb = (GameObject)Instantiate(Resources.Load("event/itemBom"), new Vector3(x*1.6f, 0, y*1.6f*-1), Quaternion.Euler(0,0,0));
+            GameObject prefabbomb = (GameObject)Instantiate(Resources.Load("event/itemBom"), new Vector3(x*GM.datasizei, 0, y*GM.datasizei*-1), Quaternion.Euler(0,0,0));
 			prefabbomb.transform.localScale = new Vector3(2,2,2);
 			prefabbomb.transform.parent = transform;
             break;
             case 4:
-			GameObject prefabpostion = (GameObject)Instantiate(Resources.Load("event/potion"), new Vector3(x*1.6f, 0, y*1.6f*-1), Quaternion.Euler(0,0,0));
+			GameObject prefabpostion = (GameObject)Instantiate(Resources.Load("event/potion"), new Vector3(x*GM.datasizei, 0, y*GM.datasizei*-1), Quaternion.Euler(0,0,0));
 			prefabpostion.transform.localScale = new Vector3(2,2,2);
 			prefabpostion.transform.parent = transform;
                 break;
             case 5:
-			GameObject prefabcoin = (GameObject)Instantiate(Resources.Load("event/bigcoin"), new Vector3(x*1.6f, 0, y*1.6f*-1), Quaternion.Euler(0,0,0));
+			GameObject prefabcoin = (GameObject)Instantiate(Resources.Load("event/bigcoin"), new Vector3(x*GM.datasizei, 0, y*GM.datasizei*-1), Quaternion.Euler(0,0,0));
 			prefabcoin.transform.localScale = new Vector3(2,2,2);
             Destroy (prefabcoin.GetComponent<Animator>());
             prefabcoin.transform.parent = transform;
                 break;
             case 6:
 			for(int i = 0; i<8; i++){
-			GameObject prefabcoin2 = (GameObject)Instantiate(Resources.Load("event/gold"), new Vector3(x*1.6f+ Random.Range(-0.3f,0.3f), Random.Range(0.1f,0.7f), y*1.6f*-1+Random.Range(-0.3f,0.3f)), Quaternion.Euler(0,0,0));
+			GameObject prefabcoin2 = (GameObject)Instantiate(Resources.Load("event/gold"), new Vector3(x*GM.datasizei+ Random.Range(-0.3f,0.3f), Random.Range(0.1f,0.7f), y*GM.datasizei*-1+Random.Range(-0.3f,0.3f)), Quaternion.Euler(0,0,0));
 				prefabcoin2.transform.localScale = new Vector3(1.4f,1.4f,1.4f);
 				prefabcoin2.transform.parent = transform;
 			}
@@ -252,7 +252,7 @@ public class box : MonoBehaviour {
                     {
                         onIce = true;
                         iTween.MoveTo(gameObject, iTween.Hash(
-                       "x", this.x * 1.6f, "z", this.y * 1.6f * -1, "easeType", "linear", "time", 0.09, "islocal", true, "oncomplete", "moveEnd", "oncompletetarget", this.gameObject
+                       "x", this.x * GM.datasizei, "z", this.y * GM.datasizei * -1, "easeType", "linear", "time", 0.09, "islocal", true, "oncomplete", "moveEnd", "oncompletetarget", this.gameObject
                         ));
 
                     }
@@ -260,7 +260,7 @@ public class box : MonoBehaviour {
                     {
                         onIce = false;
                         iTween.MoveTo(gameObject, iTween.Hash(
-                             "x", this.x * 1.6f, "z", this.y * 1.6f * -1, "easeType", "linear", "time", 0.05, "islocal", true, "oncomplete", "moveEnd", "oncompletetarget", this.gameObject
+                             "x", this.x * GM.datasizei, "z", this.y * GM.datasizei * -1, "easeType", "linear", "time", 0.05, "islocal", true, "oncomplete", "moveEnd", "oncompletetarget", this.gameObject
                            ));
                     }
 
@@ -306,20 +306,20 @@ public class box : MonoBehaviour {
                             case 30:
                             case 42:
                                 iTween.MoveTo(gameObject, iTween.Hash(
-                                "x", this.x * 1.6f, "z", this.y * 1.6f * -1, "easeType", "linear", "time", 0.05, "islocal", true, "oncomplete", "deckGo", "oncompletetarget", this.gameObject
+                                "x", this.x * GM.datasizei, "z", this.y * GM.datasizei * -1, "easeType", "linear", "time", 0.05, "islocal", true, "oncomplete", "deckGo", "oncompletetarget", this.gameObject
                                 ));
 
                                 break;
                             case 25:
 
                                 iTween.MoveTo(gameObject, iTween.Hash(
-                                "x", this.x * 1.6f, "z", this.y * 1.6f * -1, "easeType", "linear", "time", 0.05, "islocal", true, "oncomplete", "deckGo", "oncompletetarget", this.gameObject
+                                "x", this.x * GM.datasizei, "z", this.y * GM.datasizei * -1, "easeType", "linear", "time", 0.05, "islocal", true, "oncomplete", "deckGo", "oncompletetarget", this.gameObject
                                 ));
 
                                 break;
                             default:
                                 iTween.MoveTo(gameObject, iTween.Hash(
-                                 "x", this.x * 1.6f, "z", this.y * 1.6f * -1, "easeType", "linear", "time", 0.05, "islocal", true, "oncomplete", "pitfallGo", "oncompletetarget", this.gameObject
+                                 "x", this.x * GM.datasizei, "z", this.y * GM.datasizei * -1, "easeType", "linear", "time", 0.05, "islocal", true, "oncomplete", "pitfallGo", "oncompletetarget", this.gameObject
                                ));
                                 active = false;
                                 // -999 moves the box off the grid so cell checks no longer match

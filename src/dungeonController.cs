@@ -204,7 +204,7 @@ public class dungeonController : MonoBehaviour {
 					rt = rt == 4 ? UnityEngine.Random.Range (0, 4) : rt;
 
 					// Cells are 1.6 units apart, and map y grows toward negative world z.
-					GameObject tmpChip = Instantiate(mapchip[(int)temp.x - 1], new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rt * 90, 0)) as GameObject;
+					GameObject tmpChip = Instantiate(mapchip[(int)temp.x - 1], new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rt * 90, 0)) as GameObject;
 					tmpChip.name = "mp" + i;
 
 					tmpChip.transform.parent = mapMeshGroup.transform;
@@ -286,7 +286,7 @@ public class dungeonController : MonoBehaviour {
 			parentObj.name = "monster";
 			parentObj.tag = "monster";
 			temp.transform.parent = parentObj.transform;
-			parentObj.transform.position = new Vector3(x * 1.6f, 0, y * 1.6f * -1);
+			parentObj.transform.position = new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1);
 
 			// The placeholder added here is replaced by the prefab's component at once. The list
 			// index is passed as the monster's own id, so removing entries from this list would
@@ -300,7 +300,7 @@ public class dungeonController : MonoBehaviour {
 		case 3:	// message
 		case 4:	// message(no halt)
 			if(a.option[5] != 0) {
-				a.eventObj = Instantiate(Resources.Load("event/messageObj" + a.option[5]), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
+				a.eventObj = Instantiate(Resources.Load("event/messageObj" + a.option[5]), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
 				if(a.option[5] == 5 || a.option[5] == 6) {
 					map.walkable[x + y * map.xsize] = false;
 				}
@@ -309,9 +309,9 @@ public class dungeonController : MonoBehaviour {
 		case 5: //star get
 			a.xy = x + y * map.xsize;
 			if(map.walkable[a.xy])
-				a.eventObj = Instantiate(Resources.Load("treasure/kirakira"), new Vector3(x * 1.6f, 0.5f, y * 1.6f * -1), Quaternion.Euler(0, 0,0)) as GameObject;
+				a.eventObj = Instantiate(Resources.Load("treasure/kirakira"), new Vector3(x * GM.datasizei, 0.5f, y * GM.datasizei * -1), Quaternion.Euler(0, 0,0)) as GameObject;
 			else
-				a.eventObj = Instantiate(Resources.Load("treasure/kirakira_yoko"), new Vector3(x * 1.6f, 0.5f, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90,0)) as GameObject;
+				a.eventObj = Instantiate(Resources.Load("treasure/kirakira_yoko"), new Vector3(x * GM.datasizei, 0.5f, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90,0)) as GameObject;
 			
 			a.active = false;
 			break;
@@ -331,7 +331,7 @@ public class dungeonController : MonoBehaviour {
 			else {
 				activeEvents[activeEvents.Count-1].option[5] = 0;
 			}
-			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/door" + (a.option[3] >= 100 ? a.option[3] - 100 : a.option[3])),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/door" + (a.option[3] >= 100 ? a.option[3] - 100 : a.option[3])),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			map.walkable[x + y * map.xsize] = false;
 			activeEvents[activeEvents.Count-1].active = false;
 			break;
@@ -339,11 +339,11 @@ public class dungeonController : MonoBehaviour {
 			map.walkable[x + y * map.xsize] = false;
 			a.active = false;
 			a.xy = x + y * map.xsize;
-			a.eventObj = Instantiate(Resources.Load("event/doorColor" + a.option[0]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/doorColor" + a.option[0]),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			break;
 		case 11: // box, 뚜껑이 없으면 상자만 스폰하고 있으면 상자와 이벤트 스폰 / 이벤트 넘버는 항상 순서대로, 예를들어 상자-> 이벤트 11, 29 ~ 65 까지. 혹은 33하나
 			boxes.Add(new box());
-			GameObject boxObj = Instantiate(Resources.Load("event/box" + a.option[1]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			GameObject boxObj = Instantiate(Resources.Load("event/box" + a.option[1]),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			boxes[boxes.Count-1] = boxObj.GetComponent<box>();
 			boxes[boxes.Count-1].initialize(x, y, a.option[1], a.option[2], a.option[3]);
 			map.events [x + y * map.xsize] = 0;
@@ -367,14 +367,14 @@ public class dungeonController : MonoBehaviour {
 			}
 			break;
 		case 12: // raft start-xy,directory,speed
-			GameObject tempRaft = Instantiate (Resources.Load ("event/raft" + a.option[1]), new Vector3 (x * 1.6f-0.02f, 0, y * 1.6f * -1 -0.02f), Quaternion.Euler (0, rotate * 90, 0)) as GameObject;
+			GameObject tempRaft = Instantiate (Resources.Load ("event/raft" + a.option[1]), new Vector3 (x * GM.datasizei-0.02f, 0, y * GM.datasizei * -1 -0.02f), Quaternion.Euler (0, rotate * 90, 0)) as GameObject;
 			tempRaft.GetComponent<raft>().initialize(x, y, a.option[0], a.option[2], rotate, false);
 			map.events [x + y * map.xsize] = 0;
 			break;
 		case 13: // ball
 			activeEvents.Add(new eventAction());
 			activeEvents[activeEvents.Count-1] = a;
-			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/ball" +  a.option[0]), new Vector3(x * 1.6f, 0.9f, y * 1.6f * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
+			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/ball" +  a.option[0]), new Vector3(x * GM.datasizei, 0.9f, y * GM.datasizei * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
 			activeEvents[activeEvents.Count-1].eventObj.SendMessage("initialize", new Vector3(x, y, rotate));
 			map.events [x + y * map.xsize] = 0;
 			break;
@@ -382,10 +382,10 @@ public class dungeonController : MonoBehaviour {
 			map.walkable[x + y * map.xsize] = false;
 			a.active = false;
 			a.xy = x + y * map.xsize;
-			a.eventObj = Instantiate(Resources.Load("event/treasure" +  a.option[5]), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/treasure" +  a.option[5]), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
 			break;
 		case 16: // guild point
-			a.eventObj = Instantiate(Resources.Load("event/townportal"), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/townportal"), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
 			a.xy = x + y * map.xsize;
 			if(a.message[0] == string.Empty) {
 				a.message[0] = GM.message[13];
@@ -398,7 +398,7 @@ public class dungeonController : MonoBehaviour {
 			activeEvents[activeEvents.Count-1] = a.Clone();
 			activeEvents[activeEvents.Count-1].xy = x + y * map.xsize;
 			activeEvents[activeEvents.Count-1].active = false;
-			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/fallFloor"+ a.option[3]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/fallFloor"+ a.option[3]),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			activeEvents[activeEvents.Count-1].eventObj.SendMessage("initialize_down", new Vector3(x + y * map.xsize, 0, 0));
 			if(a.option[3] == 5) {
 				activeEvents[activeEvents.Count-1].eventObj.SendMessage("setWalkable", false);
@@ -407,11 +407,11 @@ public class dungeonController : MonoBehaviour {
 		case 19: // normal trap
 			a.active = false;
 			map.monserWalkable[x + y * map.xsize] = false;
-			a.eventObj = Instantiate(Resources.Load("event/needletrap" + a.option[2]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/needletrap" + a.option[2]),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			a.eventObj.transform.FindChild ("needle").SendMessage ("initialize", new Vector3 (x + y * map.xsize, a.option[0], a.option[1]));
 			break;
 		case 20:
-			a.eventObj = Instantiate(Resources.Load("event/fallFloor"+ a.option[3]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/fallFloor"+ a.option[3]),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			if(a.option[2] == 0)
 				a.eventObj.SendMessage("initialize", new Vector3(x + y * map.xsize, a.option[0], a.option[1]));
 			else
@@ -424,14 +424,14 @@ public class dungeonController : MonoBehaviour {
 			a.xy = x + y * map.xsize;
 			break;
 		case 25:
-			a.eventObj = Instantiate(Resources.Load("event/deck"),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/deck"),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			break;
 		case 26:
 			activeEvents.Add(new eventAction());
 			activeEvents[activeEvents.Count-1] = a.Clone();
 			activeEvents[activeEvents.Count-1].xy = x + y * map.xsize;
 			activeEvents[activeEvents.Count-1].active = false;
-			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/shooter"+ a.option[5]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/shooter"+ a.option[5]),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			activeEvents[activeEvents.Count-1].eventObj.SendMessage("initialize", activeEvents[activeEvents.Count-1]);
 			map.walkable[x + y * map.xsize] = false;
 			break;
@@ -453,7 +453,7 @@ public class dungeonController : MonoBehaviour {
 			parentObj.name = "monster";
 			parentObj.tag = "monster";
 			temp.transform.parent = parentObj.transform;
-			parentObj.transform.position = new Vector3(x * 1.6f, 0, y * 1.6f * -1);
+			parentObj.transform.position = new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1);
 			monster.Add(new monsterController());
 			monster[monster.Count-1] = temp.GetComponent<monsterController>();
 			monster[monster.Count-1].initializeNPC (x, y, monster.Count-1, rotate, a.option [0], a.option [1], a.option [2], a.option [3], a.option [4], a.option [5]);
@@ -488,7 +488,7 @@ public class dungeonController : MonoBehaviour {
 			activeEvents[activeEvents.Count-1] = a.Clone();
 			activeEvents[activeEvents.Count-1].xy = x + y * map.xsize;
 			activeEvents[activeEvents.Count-1].active = false;
-			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/fallFloor"+ a.option[3]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/fallFloor"+ a.option[3]),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			activeEvents[activeEvents.Count-1].eventObj.SendMessage("initialize", new Vector3(x + y * map.xsize, 0, 0));
 			map.monserWalkable[x + y * map.xsize] = true;
 			if(a.option[3] == 5) {
@@ -496,7 +496,7 @@ public class dungeonController : MonoBehaviour {
 			}
 			break;
 		case 31: //bloodarea
-			a.eventObj = Instantiate(Resources.Load("event/bloodarea"),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/bloodarea"),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			a.xy = x + y * map.xsize;
 			break;
 		case 33:
@@ -516,7 +516,7 @@ public class dungeonController : MonoBehaviour {
 			this.dungeonFlag[a.option[0]] = a.option[2];
 			a.active = false;
 			if(a.option[5] != 99) {
-				a.eventObj = Instantiate(Resources.Load("event/switch"+ a.option[5]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+				a.eventObj = Instantiate(Resources.Load("event/switch"+ a.option[5]),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			}
 			break;
 		case 35:
@@ -524,7 +524,7 @@ public class dungeonController : MonoBehaviour {
 			map.walkable[x + y * map.xsize] = false;
 			this.dungeonFlag[a.option[0]] = a.option[2];
 			a.active = false;
-			a.eventObj = Instantiate(Resources.Load("event/lever"+ a.option[5]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/lever"+ a.option[5]),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			a.eventObj.SendMessage("initialize", a);
 			leverSwitch.Add (new eventAction());
 			leverSwitch[leverSwitch.Count-1] = a;
@@ -532,7 +532,7 @@ public class dungeonController : MonoBehaviour {
 		case 36:
 			a.active = false;
 			map.walkable[x + y * map.xsize] = false;
-			a.eventObj = Instantiate(Resources.Load("event/brokenwall" + a.option[0]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/brokenwall" + a.option[0]),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			if(a.option[0] == 2) {
 				a.eventObj.GetComponent<brokable>().initialize (new Vector3 (x + y * map.xsize, a.option[3], a.option[4]), 1);
 			}
@@ -541,29 +541,29 @@ public class dungeonController : MonoBehaviour {
 			}
 			break;
 		case 37:
-			a.eventObj = Instantiate(Resources.Load("event/itemBom"),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/itemBom"),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			a.xy = x + y * map.xsize;
 			break;
 		case 38:
-			a.eventObj = Instantiate(Resources.Load("event/itemArrow"),  new Vector3(x * 1.6f, -0.4f, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90 + 45, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/itemArrow"),  new Vector3(x * GM.datasizei, -0.4f, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90 + 45, 0)) as GameObject;
 			a.xy = x + y * map.xsize;
 			break;
 		case 39:
-			a.eventObj = Instantiate(Resources.Load("event/potion"),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/potion"),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			a.xy = x + y * map.xsize;
 			break;
 		case 40:
-			a.eventObj = Instantiate(Resources.Load("event/key"),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/key"),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			a.xy = x + y * map.xsize;
 			break;
 		case 41:
 			map.walkable[x + y * map.xsize] = false;
 			a.active = false;
-			a.eventObj = Instantiate(Resources.Load("event/doorkey"),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/doorkey"),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			a.xy = x + y * map.xsize;
 			break;
 		case 42:
-			a.eventObj = Instantiate(Resources.Load("event/fallFloor"+ a.option[2]),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/fallFloor"+ a.option[2]),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			a.eventObj.SendMessage("initialize", new Vector3(x + y * map.xsize, a.option[0], a.option[1]));
 			a.xy = x + y * map.xsize;
 			if(a.option[2] == 5) {
@@ -571,12 +571,12 @@ public class dungeonController : MonoBehaviour {
 			}
 			break;
 		case 43:
-			a.eventObj = Instantiate(Resources.Load("event/bigcoin"),  new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/bigcoin"),  new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0)) as GameObject;
 			a.xy = x + y * map.xsize;
 			break;
 		case 44:
 			if(a.option[2] != 0) {
-				a.eventObj = Instantiate(Resources.Load("event/messageObj" + a.option[2]), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
+				a.eventObj = Instantiate(Resources.Load("event/messageObj" + a.option[2]), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
 				if(a.option[2] == 5 || a.option[2] == 6) {
 					map.walkable[x + y * map.xsize] = false;
 				}
@@ -613,7 +613,7 @@ public class dungeonController : MonoBehaviour {
 			activeEvents[activeEvents.Count-1].eventObj.GetComponent<raftMachine>().initialize (x,y,a.option[3],a.option[4],a.option[5],0,0, rotate, true);
 			break;
 		case 49: // Warp V1.to Clear -- dungeon Flag = 1
-			a.eventObj = Instantiate(Resources.Load("event/stairsUP"), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/stairsUP"), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
 			a.xy = x + y * map.xsize;
 			// The stairs replace the floor tile created for this cell in makeMap, which was named
 			// "mp" plus the cell index.
@@ -634,22 +634,22 @@ public class dungeonController : MonoBehaviour {
 				activeEvents[activeEvents.Count-1] = a.Clone();
 				activeEvents[activeEvents.Count-1].xy = x + y * map.xsize;
 				activeEvents[activeEvents.Count-1].active = false;
-				activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/meteoPoint"), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
+				activeEvents[activeEvents.Count-1].eventObj = Instantiate(Resources.Load("event/meteoPoint"), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
 				activeEvents[activeEvents.Count-1].eventObj.GetComponent<meteoPoint>().initialize (x + y * map.xsize, a.option[0],a.option[1],a.option[2], false);
 			}
 			else {
-				a.eventObj = Instantiate(Resources.Load("event/meteoPoint"), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
+				a.eventObj = Instantiate(Resources.Load("event/meteoPoint"), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
 				a.eventObj.GetComponent<meteoPoint>().initialize (x + y * map.xsize, a.option[0],a.option[1],a.option[2],true);
 			}
 			break;
 		case 52: //barrel box
-			a.eventObj = Instantiate(Resources.Load("event/barrel" + a.option[3]), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
+			a.eventObj = Instantiate(Resources.Load("event/barrel" + a.option[3]), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
 			a.xy = x + y * map.xsize;
 			map.walkable[a.xy] = false;
 			break;
 		case 54: // message(no halt) status change
 			if(a.option[1] != 0) {
-				a.eventObj = Instantiate(Resources.Load("event/messageObj" + a.option[1]), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
+				a.eventObj = Instantiate(Resources.Load("event/messageObj" + a.option[1]), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0,rotate * 90,0)) as GameObject;
 				if(a.option[1] == 5) {
 					map.walkable[x + y * map.xsize] = false;
 				}
@@ -659,7 +659,7 @@ public class dungeonController : MonoBehaviour {
 			break;
 		case 55: // kirakira
 			if(a.option[0] == 1) {
-					GameObject.Instantiate(Resources.Load("treasure/kirakira"), new Vector3(x * 1.6f, 1.6f, y * 1.6f * -1), Quaternion.Euler(0,0,0));
+					GameObject.Instantiate(Resources.Load("treasure/kirakira"), new Vector3(x * GM.datasizei, 1.6f, y * GM.datasizei * -1), Quaternion.Euler(0,0,0));
 			}
 			a.xy = x + y * map.xsize;
 			break;
@@ -685,7 +685,7 @@ public class dungeonController : MonoBehaviour {
 			break;
 		case 65: // ramdom item spawn
 			a.active = false;
-			GameObject.Instantiate(Resources.Load("event/obj" + a.option[0]), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0,rotate * 90,0));
+			GameObject.Instantiate(Resources.Load("event/obj" + a.option[0]), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0,rotate * 90,0));
 			if(a.option[1] == 0) {
 				map.walkable[x + y * map.xsize] = false;
 			}
@@ -702,7 +702,7 @@ public class dungeonController : MonoBehaviour {
 			int rdm = a.option[0];
 			if(rdm == 1) {
 				int rdmValue = UnityEngine.Random.Range(0, 8);
-				a.eventObj = Instantiate(Resources.Load("campaign/campaign" + rdmValue), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90 , 0)) as GameObject;
+				a.eventObj = Instantiate(Resources.Load("campaign/campaign" + rdmValue), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90 , 0)) as GameObject;
 			}
 			a.xy = x + y * map.xsize;
 			break;
@@ -714,7 +714,7 @@ public class dungeonController : MonoBehaviour {
 				if (a.active == false) { // disappear same area
 					a.active = true;
 					if(a.option[2] != 0) {
-						GameObject.Instantiate(Resources.Load("dungeonIcon/dungeon" + a.option[2]), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90, 0));
+						GameObject.Instantiate(Resources.Load("dungeonIcon/dungeon" + a.option[2]), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90, 0));
 					}
 					switch(a.option[3])
 					{
@@ -736,7 +736,7 @@ public class dungeonController : MonoBehaviour {
 					}
 
 					if(GC.mainConttoller.checkDungeonClear(a.option[0])) {
-					GameObject say = Instantiate(Resources.Load("UIparts/baloon2"), new Vector3(x * 1.6f, 2.6f, y * 1.6f * -1), Quaternion.identity) as GameObject;
+					GameObject say = Instantiate(Resources.Load("UIparts/baloon2"), new Vector3(x * GM.datasizei, 2.6f, y * GM.datasizei * -1), Quaternion.identity) as GameObject;
 					say.transform.parent = GameObject.Find("UI3DCanvas").transform;
 					say.SendMessage("initializeDungeon");
 					}
@@ -760,7 +760,7 @@ public class dungeonController : MonoBehaviour {
 			break;
 		case 78: // warp random
 			if(a.option[3] != 0) {
-				a.eventObj = GameObject.Instantiate(Resources.Load("event/warp" + a.option[3]), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90 , 0)) as GameObject;
+				a.eventObj = GameObject.Instantiate(Resources.Load("event/warp" + a.option[3]), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90 , 0)) as GameObject;
 			}
 			// Options 0 and 1 are stored 1-based in the table and turned 0-based here, once, on the
 			// table's own entry (the cell still holds evnum); DoINeedCopy's copies of it for later
@@ -776,7 +776,7 @@ public class dungeonController : MonoBehaviour {
 			break;
 		case 79: // warp same
 			if(a.option[2] != 0) {
-				a.eventObj = GameObject.Instantiate(Resources.Load("event/warp" + a.option[2]), new Vector3(x * 1.6f, 0, y * 1.6f * -1), Quaternion.Euler(0, rotate * 90 , 0)) as GameObject;
+				a.eventObj = GameObject.Instantiate(Resources.Load("event/warp" + a.option[2]), new Vector3(x * GM.datasizei, 0, y * GM.datasizei * -1), Quaternion.Euler(0, rotate * 90 , 0)) as GameObject;
 			}
 			// A z of -1 marks an unused pair; initialize sets this. The first tile of pair n takes
 			// slot 2n. The second takes slot 2n+1, and the two slots then point at each other
@@ -813,7 +813,7 @@ public class dungeonController : MonoBehaviour {
 			int upto = a.option[0] > 15 ? 15 : a.option[0];
 
 			for(int j=0; j<upto; j++) {
-				GameObject coin = Instantiate(Resources.Load("event/gold"), new Vector3(x * 1.6f + UnityEngine.Random.Range(-0.7f, 0.7f), UnityEngine.Random.Range(2.8f, 2f), y * 1.6f * -1 + UnityEngine.Random.Range(-0.7f, 0.7f)), Quaternion.Euler(0, UnityEngine.Random.Range(0, 4) * 90 , 0)) as GameObject;
+				GameObject coin = Instantiate(Resources.Load("event/gold"), new Vector3(x * GM.datasizei + UnityEngine.Random.Range(-0.7f, 0.7f), UnityEngine.Random.Range(2.8f, 2f), y * GM.datasizei * -1 + UnityEngine.Random.Range(-0.7f, 0.7f)), Quaternion.Euler(0, UnityEngine.Random.Range(0, 4) * 90 , 0)) as GameObject;
 				coin.transform.localScale = new Vector3(randomScale, randomScale, randomScale);
 				coin.transform.parent = a.eventObj.transform;
 				LeanTween.moveY(coin, 0f, 0.15f).setEase(LeanTweenType.easeOutQuad);

@@ -1189,7 +1189,7 @@ public class gameController : MonoBehaviour {
 		newdungeon.dungeonClear = true;
 		nowPlaying = false;
 
-		GameObject efc = (GameObject)Instantiate (Resources.Load ("effects/resurrect"), new Vector3 (xy % newdungeon.map.xsize * 1.6f, 0, xy / newdungeon.map.xsize * -1 * 1.6f), Quaternion.Euler (0, 0, 0));
+		GameObject efc = (GameObject)Instantiate (Resources.Load ("effects/resurrect"), new Vector3 (xy % newdungeon.map.xsize * GM.datasizei, 0, xy / newdungeon.map.xsize * -1 * GM.datasizei), Quaternion.Euler (0, 0, 0));
 		LeanTween.value (gameObject, mainDirectionalLightValue, 0, 0.1f).setOnUpdate ((float val) => {
 			mainlightTween (val);
 		}
@@ -2094,7 +2094,7 @@ public class gameController : MonoBehaviour {
 				newdungeon.map.events[ea.xy] = 0;
 				ea.xy = playerScript.x + playerScript.y * newdungeon.map.xsize;
 				ea.eventObj = (GameObject)Instantiate (Resources.Load("treasure/kirakira"), 
-				                                       new Vector3 (playerScript.x*1.6f, 0.5f, playerScript.y*1.6f*-1), Quaternion.Euler (0, 0, 0));
+				                                       new Vector3 (playerScript.x*GM.datasizei, 0.5f, playerScript.y*GM.datasizei*-1), Quaternion.Euler (0, 0, 0));
 				System.Array.Resize(ref ea.option, 1);
 				ea.option[0] = UnityEngine.Random.Range(3,6);
 				makeScoreItem(ea);
@@ -2422,7 +2422,7 @@ public class gameController : MonoBehaviour {
 			addScore (3);
 			newdungeon.map.walkable [ea.xy] = true;
 			playSE (14);
-			Instantiate (Resources.Load ("effects/barrelBomb"), new Vector3 (ea.xy % newdungeon.map.xsize * 1.6f, 1.2f, ea.xy / newdungeon.map.xsize * 1.6f * -1), Quaternion.Euler (-90, 0, 0));
+			Instantiate (Resources.Load ("effects/barrelBomb"), new Vector3 (ea.xy % newdungeon.map.xsize * GM.datasizei, 1.2f, ea.xy / newdungeon.map.xsize * GM.datasizei * -1), Quaternion.Euler (-90, 0, 0));
 			ea.active = false;
 
 			switch (ea.option [0]) {
@@ -2447,7 +2447,7 @@ public class gameController : MonoBehaviour {
 				break;
 			case 7:
 				ea.eventObj = (GameObject)Instantiate (Resources.Load("treasure/kirakira"), 
-				                                       new Vector3 (ea.xy % newdungeon.map.xsize * 1.6f, 0.5f, ea.xy / newdungeon.map.xsize * 1.6f * -1), Quaternion.Euler (0, 0, 0));
+				                                       new Vector3 (ea.xy % newdungeon.map.xsize * GM.datasizei, 0.5f, ea.xy / newdungeon.map.xsize * GM.datasizei * -1), Quaternion.Euler (0, 0, 0));
 
 				ea.option[0] = UnityEngine.Random.Range(3,6);
 				ea.action = 5;

@@ -14,7 +14,7 @@ public class meteo : MonoBehaviour{
 		GC = objGC.GetComponent<gameController> ();
 		// Drops to cell (x, y) in local space, 1.6 units per cell, with rows along negative z.
 		// endFall runs on landing after 1.5 s.
-		iTween.MoveTo(gameObject, iTween.Hash("x", x*1.6f, "z", y*-1.6, "y", 0.2f, "easeType", "easeInQuad","time", 1.5, "islocal", true, "oncomplete", "endFall", "oncompletetarget", gameObject));
+		iTween.MoveTo(gameObject, iTween.Hash("x", x*GM.datasizei, "z", y*-1.6, "y", 0.2f, "easeType", "easeInQuad","time", 1.5, "islocal", true, "oncomplete", "endFall", "oncompletetarget", gameObject));
 		this.damage = damage;
 		this.parentObj = parentObj;
 	}

@@ -54,7 +54,7 @@ public class meteoPoint : MonoBehaviour{
 	private void scaleEnd(){
 		GameObject meteoObj = (GameObject)Resources.Load ("event/meteo"); 
 		// Spawns 30 units up and six cells along +x, so the meteor falls diagonally onto its cell.
-		var obj = (GameObject)Instantiate(meteoObj, new Vector3((x+6)*1.6f,30f,y*1.6f*-1.0f), Quaternion.identity);
+		var obj = (GameObject)Instantiate(meteoObj, new Vector3((x+6)*GM.datasizei,30f,y*GM.datasizei*-1.0f), Quaternion.identity);
 		obj.GetComponent<meteo> ().initialize (x, y, damage, gameObject);
 	}
 	public void end(){

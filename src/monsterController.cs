@@ -628,13 +628,13 @@ public class monsterController : MonoBehaviour {
 	private void moveGo() {
 		switch (monsterLib.moveanime) {
 		case 0:
-			LeanTween.moveLocal (parentObj, new Vector3 (x * 1.6f, 0, y * 1.6f * -1), monsterLib.moveSpeed).setEase (LeanTweenType.linear).setOnComplete (moveFinish);
+			LeanTween.moveLocal (parentObj, new Vector3 (x * GM.datasizei, 0, y * GM.datasizei * -1), monsterLib.moveSpeed).setEase (LeanTweenType.linear).setOnComplete (moveFinish);
 			break;
 		case 1:
 			path [0] = parentObj.transform.position;
-			path [1] = new Vector3 ((x+(diffX/2.0f))* 1.6f, 0.8f, (y+(diffY/2.0f))* 1.6f * -1);
+			path [1] = new Vector3 ((x+(diffX/2.0f))* GM.datasizei, 0.8f, (y+(diffY/2.0f))* GM.datasizei * -1);
 			path [2] = path[1];
-			path [3] = new Vector3 (x * 1.6f, 0, y * 1.6f * -1);
+			path [3] = new Vector3 (x * GM.datasizei, 0, y * GM.datasizei * -1);
 			LeanTween.moveLocal (parentObj, path, monsterLib.moveSpeed).setEase (LeanTweenType.easeInOutQuad).setOnComplete (moveFinish);
 			break;
 			
@@ -649,7 +649,7 @@ public class monsterController : MonoBehaviour {
 	/// </summary>
 	private void moveFinish() {
 		if (monsterLib.objectID == 9) {
-			Instantiate(Resources.Load("effects/monGoldP"),new Vector3(x*1.6f, 0.5f, y*1.6f*-1),Quaternion.Euler(-90,0,0));
+			Instantiate(Resources.Load("effects/monGoldP"),new Vector3(x*GM.datasizei, 0.5f, y*GM.datasizei*-1),Quaternion.Euler(-90,0,0));
 		}
 		checkAfterEvent();
 		checkEvent ();
@@ -962,11 +962,11 @@ public class monsterController : MonoBehaviour {
 		switch (monsterLib.objectID) {
 		case 2:
 			GameObject Res = (GameObject)Resources.Load("effects/smokeEffect");
-			Instantiate( Res, new Vector3(attackPointX * 1.6f, 0.1f, attackPointY * -1.6f), transform.rotation) ;
+			Instantiate( Res, new Vector3(attackPointX * GM.datasizei, 0.1f, attackPointY * -GM.datasizei), transform.rotation) ;
 			break;
 		case 15:
 			GameObject Resf = (GameObject)Resources.Load("effects/fireEffect");
-			Instantiate( Resf, new Vector3(attackPointX * 1.6f, 0.1f, attackPointY * -1.6f), transform.rotation) ;
+			Instantiate( Resf, new Vector3(attackPointX * GM.datasizei, 0.1f, attackPointY * -GM.datasizei), transform.rotation) ;
 			break;
 		default:
 			break;
@@ -1119,7 +1119,7 @@ public class monsterController : MonoBehaviour {
 			x = newx;
 			y = newy;
 			GC.newdungeon.map.monsterXY [x + y * GC.newdungeon.map.xsize] = MyArryaID;
-			parentObj.transform.localPosition = new Vector3 (x * 1.6f, 0, y * 1.6f * -1);
+			parentObj.transform.localPosition = new Vector3 (x * GM.datasizei, 0, y * GM.datasizei * -1);
 			if (player.x == x && player.y > y) {
 				changeDirection (0);
 			}
@@ -1204,7 +1204,7 @@ public class monsterController : MonoBehaviour {
 					GameObject btemp = Instantiate (bloodParticle, new Vector3 (transform.position.x, 1.5f, transform.position.z), Quaternion.identity) as GameObject;
 					btemp.transform.parent = gameObject.transform;
 					bloodobj.SetActive(true);
-					bloodobj.transform.localPosition = new Vector3(x*1.6f,0.05f,y*-1.6f);
+					bloodobj.transform.localPosition = new Vector3(x*GM.datasizei,0.05f,y*-GM.datasizei);
 
 					iTween.Stop (gameObject);
 					LeanTween.cancel (gameObject);

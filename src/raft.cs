@@ -52,11 +52,11 @@ public class raft : MonoBehaviour{
 		this.y = y;
 		lastX = x;
 		lastY = y;
-		posX = x * 1.6f;
-		posY = y * 1.6f*-1;
+		posX = x * GM.datasizei;
+		posY = y * GM.datasizei*-1;
 		// The raft rises from y -4 over 0.4 s and does not move until floatOK.
 		if (sw) {
-			gameObject.transform.localPosition = new Vector3 (x * 1.6f, -4.0f, y * -1.6f);
+			gameObject.transform.localPosition = new Vector3 (x * GM.datasizei, -4.0f, y * -GM.datasizei);
 			iTween.MoveTo(gameObject, iTween.Hash("y", 0f, "easeType", "easeOutQuad","time", 0.4f,"islocal",true, "oncomplete", "floatOK", "oncompletetarget", gameObject));
 			active = false; //isometricで流される前にメソッドが動作してしまうので回避
 		} else {
@@ -77,8 +77,8 @@ public class raft : MonoBehaviour{
 
 			// The 0.01 absorbs float error at cell edges: posX 3.19 gives 1.994 + 0.01, which is
 			// cell 2.
-			nextX = (int)((posX/1.6f)+0.01f);
-			nextY = (int)((posY*-1+0.01f)/1.6f);
+			nextX = (int)((posX/GM.datasizei)+0.01f);
+			nextY = (int)((posY*-1+0.01f)/GM.datasizei);
 			// Cell checks run only when the raft enters a new cell.
 			if (lastX != nextX || lastY != nextY) {
 				// Leaving the map sinks the raft.

@@ -34,7 +34,7 @@ public class raftMachine : MonoBehaviour{
 		nextset ();
 		num3dObj = num3d;
 		timer = 0;
-		gameObject.transform.localPosition = new Vector3 (x * 1.6f, 0.0f, y * -1.6f);
+		gameObject.transform.localPosition = new Vector3 (x * GM.datasizei, 0.0f, y * -GM.datasizei);
 		if (!sw) {
 			active = true;
 			makeRaft ();
@@ -65,7 +65,7 @@ public class raftMachine : MonoBehaviour{
 		}
 	}
 	public void makeRaft(){
-		var obj = (GameObject)Instantiate(Resources.Load("event/raft" + num3dObj.ToString()), new Vector3 (x * 1.6f, -0.0f, y * 1.6f*-1), Quaternion.Euler(0,rotate*90,0));
+		var obj = (GameObject)Instantiate(Resources.Load("event/raft" + num3dObj.ToString()), new Vector3 (x * GM.datasizei, -0.0f, y * GM.datasizei*-1), Quaternion.Euler(0,rotate*90,0));
 		// speedB 0 keeps this speed exactly. sw true makes the raft rise into place.
 		obj.GetComponent<raft>().initialize(x, y, speed,0,rotate,true);
 	}
