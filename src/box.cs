@@ -227,18 +227,18 @@ public class box : MonoBehaviour {
             }
             // A box that has fallen into a pit can be pushed over, but two boxes in one cell block
             // the move.
-            int varBoxover = 0;
+            int boxCount = 0;
             for (int i = 0; i < GC.newdungeon.boxes.Count; i++)
             {
                 if (x == GC.newdungeon.boxes[i].x && y == GC.newdungeon.boxes[i].y)
                 {
                     if (!GC.newdungeon.boxes[i].nowFall)
                     { canMove = false; }
-                    varBoxover++;
+                    boxCount++;
 
                 }
             }
-            if (varBoxover > 1) { canMove = false; }
+            if (boxCount > 1) { canMove = false; }
             if (canMove && active)
             {
                 if (GC.newdungeon.map.walkable[x + y * GC.newdungeon.map.xsize])
@@ -274,8 +274,8 @@ public class box : MonoBehaviour {
                     GC.newdungeon.map.walkable[lastxy] = true;
                     returnbool = true;
 
-                    int arw = x + y * GC.newdungeon.map.xsize;
-                    checkSwitch(arw);
+                    int xy = x + y * GC.newdungeon.map.xsize;
+                    checkSwitch(xy);
                     GC.checkActiveEventsAfter();
                 }
                 else
@@ -290,16 +290,16 @@ public class box : MonoBehaviour {
 
                         tempIce = GC.newdungeon.map.ice[x + y * GC.newdungeon.map.xsize];
                         GC.newdungeon.map.ice[x + y * GC.newdungeon.map.xsize] = ice;
-                        int eve = -999;
+                        int action = -999;
                         if (GC.newdungeon.map.events[x + y * GC.newdungeon.map.xsize] != 0)
                         {
-                            eve = GC.newdungeon.eventTableData[GC.newdungeon.map.events[x + y * GC.newdungeon.map.xsize] - 1].getEventNum().action;
+                            action = GC.newdungeon.eventTableData[GC.newdungeon.map.events[x + y * GC.newdungeon.map.xsize] - 1].getEventNum().action;
                         }
                         this.x = x; this.y = y;
                         GC.newdungeon.map.walkable[lastxy] = true;
                         // Event actions 17, 20, 30, 42 and 25 keep the box in the pit via deckGo.
                         // Any other action drops it out of play and destroys it.
-                        switch (eve)
+                        switch (action)
                         {
                             case 17:
                             case 20:
